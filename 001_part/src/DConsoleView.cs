@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DConsoleView : DViewController
+{
+
+    public DConsoleView()
+        : base()
+    {
+    }
+}

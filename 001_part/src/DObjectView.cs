@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DObjectView : DViewController
+{
+
+    public DObjectView()
+        : base()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DTextView : DView
+{
+
+    public DTextView()
+        : base()
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Dimage : MonoBehaviour
+{
+	void Start ()
+    {
+	
+	}
+	
+	void Update ()
+    {
+	
+	}
+}

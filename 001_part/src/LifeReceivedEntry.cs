@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class LifeReceivedEntry : MonoBehaviour {
+    public string requestId;
+    public string userId;
+	// Use this for initialization
+	void Start () {
+	
+	}
+	public void SetName(string n)
+	{
+		
+		tk2dTextMesh name = this.transform.FindChild("Name").GetComponent<tk2dTextMesh>();
+		
+		name.text = n;
+		
+		name.Commit();
+	}
+    public void LoadAvatar(string id)
+    {
+		
+		LBImageFrame frame = transform.FindChild("Avatar").GetComponent<LBImageFrame>();
+		        
+        frame.LoadFacebookProfilePicture(id);
+		
+        
+    }
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class PlatformDependentDisable : MonoBehaviour {
+	public bool hideInAndroid;
+	public bool hideInIphone;
+
+	// Use this for initialization
+	void Start () {
+		if (hideInAndroid) {
+			gameObject.SetActiveRecursively(false);
+		}
+	}
+
+	// Update is called once per frame
+	void Update () {
+
+	}
+}

@@ -1,0 +1,19 @@
+/*
+ * Destroys its own object when startGame is received; nothing else happens.
+ */
+using UnityEngine;
+using KartGame.GUI;
+
+public class StartScreen : MonoBehaviour {
+    
+    void Start() {
+    }
+
+    void Update() {
+
+    }
+
+    void startGame() {
+        Destroy(gameObject);
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class TimePowerupPopup : MonoBehaviour 
+{
+	void Start () 
+	{
+	
+	}
+	
+	void Update () 
+	{
+	
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class KongregateManager : UnityPlugin 
+{
+	#region DOCUMENTED
+
+	public override bool[] Available { get { return new bool[]{ false, false, true }; } }
+	
+	public override void Initialize () {}
+	#endregion
+}

@@ -1,0 +1,8 @@
+/*
+ * Delegates that write a value to a JsonWriter, one typed and one untyped.
+ */
+namespace LitJson
+{
+    public delegate void ExporterFunc<T>(T obj, JsonWriter writer);
+    internal delegate void ExporterFunc (object obj, JsonWriter writer);
+}
