@@ -57,14 +57,14 @@ public class ComboCounter : MonoBehaviour {
         scoreCaption.color = Color.Lerp(scoreCaption.color, textColor, 0.125f);
         scoreCaption.Commit();
 
-        if (Game.CurrentGame.gameState == GameState.Loading)
+        if (Game.CurrentGame.gameState == GameState.Starting)
         {
             showTotalScoreTimer = 2;
             positionSpring.restLength = 0;
             scoreScaleSpring.currentLength = 0;
             scoreScaleSpring.restLength = 0;
         }
-        if (StuntSettings.IsActive && Game.CurrentGame.gameState != GameState.Loading)
+        if (StuntSettings.IsActive && Game.CurrentGame.gameState != GameState.Starting)
         {
 
            
@@ -90,7 +90,7 @@ public class ComboCounter : MonoBehaviour {
             }
         }
 
-        if (Game.CurrentGame.gameState == GameState.Loading)
+        if (Game.CurrentGame.gameState == GameState.Starting)
         {
             positionSpring.restLength = 0;
             scoreScaleSpring.restLength = 0;
@@ -220,7 +220,7 @@ public class ComboCounter : MonoBehaviour {
             }
            
         }
-        else if (Game.CurrentGame.gameState == GameState.Loading)
+        else if (Game.CurrentGame.gameState == GameState.Starting)
         {
             currentScoreValue = 0;
             multiplierCaption.scale = Vector3.zero;

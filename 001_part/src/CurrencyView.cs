@@ -40,7 +40,7 @@ public class CurrencyView : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		if(Game.CurrentGame.gameState == GameState.Loading || Game.CurrentGame.gameState == GameState.Paused || Game.CurrentGame.gameState == GameState.Crashed)
+		if(Game.CurrentGame.gameState == GameState.Starting || Game.CurrentGame.gameState == GameState.Paused || Game.CurrentGame.gameState == GameState.Crashed)
 		{
 			switch (currencyType)
 			{

@@ -115,7 +115,7 @@ public class DynamicLeaderBoardController : MonoBehaviour
 		}
 		
 		// Destroy the current target ...
-        if(Game.CurrentGame.gameState == GameState.Crashed || Game.CurrentGame.gameState == GameState.Loading)
+        if(Game.CurrentGame.gameState == GameState.Crashed || Game.CurrentGame.gameState == GameState.Starting)
         {
             if(currentTargetScore)
                 Destroy(currentTargetScore.gameObject);

@@ -196,14 +196,14 @@ public class Game : MonoBehaviour {
 		{
 			loadItemsFlag = false;
 			
-			kartModel = (KartModel)PlayerData.current.EquippedItems[(int)StoreCategory.Karts];
+			kartModel = (KartModel)PlayerData.current.EquippedItems[(int)Shop.ItemCategoryNames.Karts];
 			
-			frontWheelType = (WheelModel)PlayerData.current.EquippedItems[(int)StoreCategory.Wheels];
+			frontWheelType = (WheelModel)PlayerData.current.EquippedItems[(int)Shop.ItemCategoryNames.Wheels];
 			rearWheelType = frontWheelType;
 			
-			hatType = (HatType)PlayerData.current.EquippedItems[(int)StoreCategory.Hats];
+			hatType = (HatType)PlayerData.current.EquippedItems[(int)Shop.ItemCategoryNames.Hats];
 			
-			accessoryType = (AccessoryType)PlayerData.current.EquippedItems[(int)StoreCategory.Accessories];
+			accessoryType = (AccessoryType)PlayerData.current.EquippedItems[(int)Shop.ItemCategoryNames.Accessories];
 		}
 		
 		if (!firstRun_isReset)
@@ -309,7 +309,7 @@ public class Game : MonoBehaviour {
 				}
 			}
 			
-			if (powerUps.Count > 0 && powerUps[0].activationType == ActivationType.AtStart)
+			if (powerUps.Count > 0 && powerUps[0].activationType == PowerupActivationType.AtStart)
 			{
 				currentPowerup = powerUps[0];
 				powerUps.RemoveAt(0);
@@ -320,7 +320,7 @@ public class Game : MonoBehaviour {
 		{
 			if (powerUps.Count > 0)
 			{
-				while (powerUps[0].activationType == ActivationType.AtStart)
+				while (powerUps[0].activationType == PowerupActivationType.AtStart)
 				{
 					Debug.Log("Destroying obsolete powerup: " + powerUps[0]);
 					powerUps.RemoveAt(0);

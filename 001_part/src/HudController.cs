@@ -84,7 +84,6 @@ public class HudController : MonoBehaviour
 
                 break;
             case GameState.Crashed:
-            case GameState.PostGame:
                 if (everyplayStopTimer > 0)
                 {
                     everyplayStopTimer -= Menu.DeltaTime;

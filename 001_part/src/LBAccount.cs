@@ -207,7 +207,7 @@ public class LBAccount
                 }
                 ServerConnection sc = new ServerConnection();
                 Leaderboard.SetMessageGameBytes(sc);
-                sc.Input.Write((byte)(int)Leaderboard.MessageType.AccountConflict);
+                sc.Input.Write((byte)(int)Leaderboard.BaseMessageType.Merge);
                 sc.Input.Write(accountId);
                 sc.Input.Write(accountId2);
                 new Id(Id.Type.FACEBOOK, facebookId).write(sc.Input);
@@ -218,7 +218,7 @@ public class LBAccount
             {
                 ServerConnection sc = new ServerConnection();
                 Leaderboard.SetMessageGameBytes(sc);
-                sc.Input.Write((byte)(int)Leaderboard.MessageType.IdConflict);
+                sc.Input.Write((byte)(int)Leaderboard.BaseMessageType.Replace);
                 sc.Input.Write(accountId);
                 // One account whose stored id differs from the signed-in one. If its Game Center
                 // id matches, the Facebook id is the one in conflict, so the stored and current
@@ -339,7 +339,7 @@ public class LBAccount
         ServerConnection sc = new ServerConnection();
         Leaderboard.SetMessageGameBytes(sc);
         // The fields are written in this fixed order, and the server reads them in sequence.
-        sc.Input.Write((byte)(int)Leaderboard.MessageType.Login);
+        sc.Input.Write((byte)(int)Leaderboard.BaseMessageType.Login);
         sc.Input.Write((byte)0);
         new Id(Id.Type.FACEBOOK, newFacebookId).write(sc.Input);
         new Id(Id.Type.GAMECENTER, newGameCenterId).write(sc.Input);

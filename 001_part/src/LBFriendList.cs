@@ -115,7 +115,7 @@ public class LBFriendList
         }
         ServerConnection sc = new ServerConnection();
         Leaderboard.SetMessageGameBytes(sc);
-        sc.Input.Write((byte)(int)Leaderboard.MessageType.Friends);
+        sc.Input.Write((byte)(int)Leaderboard.BaseMessageType.GetAccounts);
         // A short count is written, then the ids in list order. The reply refers back to them by
         // position.
         sc.Input.Write((byte)0);

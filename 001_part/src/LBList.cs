@@ -90,7 +90,7 @@ public class LBList : MonoBehaviour
 	
 	void Update ()
     {
-        if (Game.CurrentGame.gameState == Game.State.MENU)
+        if (Game.CurrentGame.gameState == GameState.Starting)
         {
             // Any tap stops the momentum at once.
             if (TouchManager.TapCount > 0)

@@ -38,7 +38,7 @@ public class Menu : MonoBehaviour {
 		OnHide += onHide;
 		OnShow += onShow;
 		
-		AdManager.CreateAd(AdManager.AdSize.Rectangle,AdManager.AdPosition.Left,AdManager.AdPosition.Top, false);
+		AdManager.CreateAd(AdManager.AdSize.IAB_MRECT,AdManager.AdPosition.LEFT,AdManager.AdPosition.TOP, false);
 		
         Leaderboard.CreateLeaderboard(transform,leaderboardPrefab);
 		

@@ -266,7 +266,7 @@ public class MenuHandler : MonoBehaviour {
 		var buttons = FindObjectsOfType(typeof(ButtonController)) as ButtonController[];
 		
 		foreach (var btn in buttons) {
-			if (btn.State == ButtonController.ButtonState.Idle ||
+			if (btn.State == ButtonController.ButtonState.Enabled ||
 				btn.State == ButtonController.ButtonState.Clicked) {
 				btn.Disable();	
 				buttonsHidden.Add(btn);

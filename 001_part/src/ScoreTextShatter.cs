@@ -72,12 +72,12 @@ public class ScoreTextShatter : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (Game.CurrentGame.gameState ==  GameState.PostGame) {
+		if (Game.CurrentGame.gameState ==  GameState.Crashed) {
 			lifeTime = 0f;
 		}
 		if (Time.timeScale > 0f) {
 			Simulate(Time.deltaTime);
-		} else if (Game.CurrentGame.gameState == GameState.PreGame) {
+		} else if (Game.CurrentGame.gameState == GameState.Starting) {
 			Simulate(Menu.DeltaTime);
 		}
 	}

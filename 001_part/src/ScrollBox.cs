@@ -32,7 +32,7 @@ public class ScrollBox : MonoBehaviour {
 	void Update () {
 		if (locked) {velocity = 0f; return;}
 
-		if (Game.CurrentGame.gameState == GameState.PreGame)
+		if (Game.CurrentGame.gameState == GameState.Starting)
 		{
 			switch (scrollType) {
 				case ScrollType.Free:

@@ -5,7 +5,7 @@ using UnityEngine;
 // this class handles all the low level communication with the server
 public class ServerController : MonoBehaviour
 {
-	public const string ServerURL = "http://203.0.113.10:65065";
+	public static string ServerURL = "http://203.0.113.10:65065";
 	public static List<ServerConnection> scList = new List<ServerConnection>();
 	
 	private static bool serverInitialized = false;

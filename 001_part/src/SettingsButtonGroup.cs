@@ -50,7 +50,7 @@ public class SettingsButtonGroup : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (Game.CurrentGame.gameState == GameState.PreGame || Game.CurrentGame.gameState == GameState.Paused) {
+		if (Game.CurrentGame.gameState == GameState.Starting || Game.CurrentGame.gameState == GameState.Paused) {
 			if (buttons[musicButtonID].sprite.renderer.enabled) {
 				buttons[musicButtonID].icon.renderer.enabled = !PlayerData.current.MusicEnabled;
 				buttons[musicButtonID].icon.scale = Vector3.one * 0.06f;

@@ -90,7 +90,7 @@ public class ShopItem : MonoBehaviour {
         buyButton.Parameters = (int)itemCategory + "," + itemID;
 
 		// Icon choice, the flip animation and text facing only run on the main menu.
-		if (Game.CurrentGame.gameState == GameState.MainMenu) {
+		if (Game.CurrentGame.gameState == GameState.Starting) {
 			switch (currencyType) {
 				case CurrencyType.Hard:
 					currencyIcon.spriteId = hcIconID;

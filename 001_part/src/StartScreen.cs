@@ -2,7 +2,6 @@
  * Destroys its own object when startGame is received; nothing else happens.
  */
 using UnityEngine;
-using KartGame.GUI;
 
 public class StartScreen : MonoBehaviour {
     

@@ -446,7 +446,7 @@ public class StuntSettings : MonoBehaviour {
 		
 		transform.position = Camera.main.transform.position;
 		
-		if(Game.CurrentGame.gameState == GameState.Menu) {
+		if(Game.CurrentGame.gameState == GameState.Starting) {
 			Reset();
 			
 			for(int i=stuntFeedbacks.Count-1;i>-1;i--) {

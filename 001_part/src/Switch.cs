@@ -28,7 +28,7 @@ public class Switch : UIComponent {
 
 	
 	void Update () {
-		if (Game.CurrentGame.gameState == GameState.Started && Leaderboard.IsVisible) {
+		if (Game.CurrentGame.gameState == GameState.Starting && Leaderboard.IsVisible) {
 			this.collider.enabled = true;
 		} else {
 			this.collider.enabled = false;

@@ -3,7 +3,6 @@
  * and starts a challenge race seeded with that index.
  */
 using UnityEngine;
-using KartGame.GUI;
 
 public class TopListEntry : MonoBehaviour {
 
@@ -23,7 +22,7 @@ public class TopListEntry : MonoBehaviour {
 	}
 
     void updateContent() {
-        if (Game.CurrentGame.gameState == GameState.MainMenu) {
+        if (Game.CurrentGame.gameState == GameState.Starting) {
             index = listItem.listIndex;
 
             // Rank is one-based, so index 0 shows #1. Missing keys fall back to a default name and

@@ -1,0 +1,4 @@
+public enum AccessoryType
+{
+	None = -1
+}

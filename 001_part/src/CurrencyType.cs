@@ -1,0 +1,6 @@
+public enum CurrencyType
+{
+	Soft,
+	Hard,
+	Money
+}

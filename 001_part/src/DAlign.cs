@@ -1,0 +1,12 @@
+public enum DAlign
+{
+	TopLeft,
+	Top,
+	TopRight,
+	Left,
+	Center,
+	Right,
+	BottomLeft,
+	Bottom,
+	BottomRight
+}

@@ -1,0 +1,10 @@
+public enum FaceFrame
+{
+	Default,
+	Hit,
+	speedBoost,
+	GoFast,
+	Air,
+	Bomb,
+	Death
+}

@@ -1,0 +1,4 @@
+public enum HatType
+{
+	None = -1
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Limb : MonoBehaviour
+{
+	public Ragdoll owner;
+}

@@ -1,0 +1,5 @@
+public enum MenuPage
+{
+	Main,
+	Shop
+}

@@ -1,0 +1,5 @@
+public enum PowerupActivationType
+{
+	AtStart,
+	OnCrash
+}

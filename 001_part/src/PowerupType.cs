@@ -1,0 +1,6 @@
+public enum PowerupType
+{
+	HeadStart,
+	Oil,
+	Revive
+}

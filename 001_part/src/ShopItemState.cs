@@ -1,0 +1,5 @@
+public enum ShopItemState
+{
+	Default,
+	Flipped
+}

@@ -1,0 +1,14 @@
+public enum TutorialPhase
+{
+	Shop,
+	Generic,
+	Shake,
+	ShopGameplay,
+	Powerup,
+	Challenge,
+	DifficultyLevelup,
+	NumTutorialPhases,
+	Store = ShopGameplay,
+	KartShop = Shop,
+	Control = Generic
+}
