@@ -1,15 +1,125 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading;
 using UnityEngine;
 
-// Test helper: a fresh data folder and an empty engine for each test.
+// Test helper: each test starts as a fresh launch of the program: a new data folder, an empty engine, the game's
+// static state as a new process has it, and the example's scenes, server stand-in and signed-in device user.
 public static class TestWorld
 {
+	public static GameServer Server;
+	public static readonly List<string> Log = new List<string>();
+
+	static TestWorld()
+	{
+		Debug.Logged += line => Log.Add(line);
+		TakeStatics(typeof(Game).Assembly.GetTypes());
+		TakeStatics(new Type[] { typeof(NativePlugin), typeof(TapjoyPlugin), typeof(Everyplay) });
+	}
+
 	public static string NewDataFolder()
 	{
 		string root = Path.Combine(Path.GetTempPath(), "kartgame-tests", Guid.NewGuid().ToString("N"));
 		PlayerLoop.Reset();
+		ResetStatics();
+		Log.Clear();
 		Application.SetDataFolder(root);
 		return Application.persistentDataPath;
+	}
+
+	// The example's start: the splash screen's tap loads protoSandbox, which runs until the menu is up and the
+	// leaderboard has signed in against the server stand-in. Data saved before in this data folder is kept.
+	public static void StartSandbox()
+	{
+		if (Server != null)
+		{
+			Server.Stop();
+		}
+		Server = GameServer.Start();
+		ServerController.ServerURL = Server.Url;
+		NativePlugin.LocalUser = "100001;Player";
+		NativePlugin.Friends.Add("100002;Ann");
+		NativePlugin.Friends.Add("100003;Ben");
+		Scenes.Register();
+		PlayerLoop.LoadScene("SplashScreen");
+		Scenes.Tap("SplashScreen", "startGame", null);
+		Step(20);
+	}
+
+	public static void Step(int frames)
+	{
+		for (int i = 0; i < frames; i++)
+		{
+			PlayerLoop.Step(1f / 30f);
+		}
+	}
+
+	// Steps until the condition holds, leaving the server stand-in time to answer between frames; false when it
+	// still does not hold after the frames given.
+	public static bool StepUntil(Func<bool> condition, int frames)
+	{
+		for (int i = 0; i < frames && !condition(); i++)
+		{
+			Thread.Sleep(5);
+			PlayerLoop.Step(1f / 30f);
+		}
+		return condition();
+	}
+
+	public static void Tap(string target, string command, string parameters = null)
+	{
+		if (!Scenes.Tap(target, command, parameters))
+		{
+			throw new InvalidOperationException("nothing took the tap " + target + " " + command);
+		}
+		Step(1);
+	}
+
+	// A new process starts with every static field at its initial value: the values are taken once, before any
+	// test runs, and each test gets them back (collections as new copies of what they held then).
+	static readonly List<KeyValuePair<FieldInfo, object>> initialStatics = new List<KeyValuePair<FieldInfo, object>>();
+
+	static void TakeStatics(Type[] types)
+	{
+		foreach (Type type in types)
+		{
+			if (type.IsGenericTypeDefinition || type.IsEnum || type.IsInterface)
+			{
+				continue;
+			}
+			RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!field.IsLiteral && !field.IsInitOnly)
+				{
+					initialStatics.Add(new KeyValuePair<FieldInfo, object>(field, Copy(field.GetValue(null))));
+				}
+			}
+		}
+	}
+
+	static void ResetStatics()
+	{
+		foreach (KeyValuePair<FieldInfo, object> initial in initialStatics)
+		{
+			initial.Key.SetValue(null, Copy(initial.Value));
+		}
+	}
+
+	static object Copy(object value)
+	{
+		if (value is Array)
+		{
+			return ((Array)value).Clone();
+		}
+		if (value is IList || value is IDictionary)
+		{
+			return Activator.CreateInstance(value.GetType(), value);
+		}
+		return value;
 	}
 }

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's WWW (UnityEngine): a real HTTP GET or POST on a background task
-// ("file://" URLs read the file), polled by the caller through isDone.
+// ("file://" URLs read the file), polled by the caller through isDone. This device's only network is its own
+// loopback: a request to any other host fails at once, as it would offline.
 using System;
 using System.Buffers.Binary;
 using System.IO;
@@ -34,6 +35,10 @@ namespace UnityEngine
 					if (url.StartsWith("file://"))
 					{
 						body = await File.ReadAllBytesAsync(url.Substring("file://".Length), cancel.Token);
+					}
+					else if (!new Uri(url).IsLoopback)
+					{
+						failure = "No connection to " + new Uri(url).Host;
 					}
 					else
 					{
