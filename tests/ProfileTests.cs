@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Xunit;
 
@@ -34,5 +35,22 @@ public class ProfileTests
 		Assert.Equal(7, pref.GetInt("Runs", 7));
 		pref.Save();
 		Assert.Equal(7, new Preference(path).GetInt("Runs", 0));
+	}
+
+	[Fact]
+	public void TheLeaderboardConvertsAnOldTextProfile()
+	{
+		TestWorld.NewDataFolder();
+		DateTime created = DateTime.UtcNow.AddDays(3);
+		File.WriteAllLines(Leaderboard.Folder + "profile.txt", new string[] { "1234", "True", "5678", "False", "900", "2", created.Ticks.ToString() });
+		File.WriteAllText(Leaderboard.Folder + "connections", "");
+
+		TestWorld.StartSandbox();
+
+		Preference pref = new Preference(Leaderboard.Folder + "profile.txt");
+		Assert.True(pref.IsValid);
+		Assert.False(pref.GetBool("GameCenterActive", true));
+		Assert.Equal(Tournament.TournamentStart(created.AddDays(-3), Tournament.Type.Weekly).Ticks, pref.GetLong("TournamentStart", 0));
+		Assert.False(File.Exists(Leaderboard.Folder + "connections"));
 	}
 }
