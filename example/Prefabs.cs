@@ -390,7 +390,7 @@ public static partial class Scenes
 		Add<LBImageFrame>(entry.transform, "Avatar").width = 16;
 		Button(entry.transform, "SendButton", null, null);
 		popup.requestObjectPrefab = entry.transform;
-		Button(popup.transform, "CloseButton", popup.gameObject, "close");
+		Button(popup.transform, "CloseButton", popup.gameObject, "close").transform.localPosition = new Vector3(0, -60, 0);
 		return popup.transform;
 	}
 

@@ -159,6 +159,7 @@ public static partial class Scenes
 		Button(hud.transform, "LeanLeft", null, null, ButtonController.AnchorPosition.LowerLeft).gameObject.AddComponent<LeanButton>().direction = LeanButton.LeanDirection.Left;
 		Button(hud.transform, "LeanRight", null, null, ButtonController.AnchorPosition.LowerRight).gameObject.AddComponent<LeanButton>().direction = LeanButton.LeanDirection.Right;
 		ButtonController jump = Button(hud.transform, "JumpButton", null, null, ButtonController.AnchorPosition.LowerRight, true);
+		jump.screenAnchorOffset = new Vector3(0, 40, 0);
 		JumpButton jumpButton = jump.gameObject.AddComponent<JumpButton>();
 		jumpButton.buttonSprite = jump.sprite;
 		jumpButton.strokeSprite = jumpButton.iconSprite = jump.icon;

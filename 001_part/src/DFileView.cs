@@ -196,6 +196,7 @@ public class DFileView : DViewController
 
     private void cOpenFolder(DListItem item)
     {
+        DisableDeleteButton();
         currentFolder = item.tagString + "/";
         FillList();
     }

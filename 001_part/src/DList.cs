@@ -224,6 +224,7 @@ public class DList : DUI
             items.RemoveAt(0);
         }
         nextY = 0;
+        Scroll = 0;
     }
 
     private void Rearrange()

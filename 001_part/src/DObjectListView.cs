@@ -234,6 +234,7 @@ public class DObjectListView : DViewController
 
     private void cOpenChildObject(DListItem item)
     {
+        DisableDeleteButton();
         currentTransform = (Transform)item.tagObject;
         FillList();
     }

@@ -221,7 +221,7 @@ public class Game : MonoBehaviour {
 			StuntSettings.Instance.comboMultiplier == 0)
 		{
 			
-			showEndPopupTimer += (timeDifference.Milliseconds *.001f);
+			showEndPopupTimer += ((float)timeDifference.TotalMilliseconds *.001f);
 			if (showEndPopupTimer >= showPopupAfterCrashThreshold)
 			{
 				gameState = GameState.Crashed;
@@ -246,7 +246,7 @@ public class Game : MonoBehaviour {
 		
 		if (gameState == GameState.Playing)
 		{
-			float secondsElapsed = (timeDifference.Milliseconds *.001f);
+			float secondsElapsed = ((float)timeDifference.TotalMilliseconds *.001f);
 			runTimer += secondsElapsed;
 			stuntRespawFreezeTimer = Mathf.Clamp(stuntRespawFreezeTimer - Time.deltaTime, 0, float.MaxValue);
 			
@@ -561,9 +561,9 @@ public class Game : MonoBehaviour {
 		
 		foreach (HingeJoint hj in ragDoll.handToKartJoints)
 		{
-			if (null != hj && null != kart && null != kart.GetComponent<KartController>())
+			if (null != hj && null != kart && null != kart.GetComponentInChildren<KartController>())
 			{
-				hj.breakForce = kart.GetComponent<KartController>().handGrip;
+				hj.breakForce = kart.GetComponentInChildren<KartController>().handGrip;
 			}
 		}
 		

@@ -43,7 +43,7 @@ public class LBListItem : MonoBehaviour
 			
 			if(challengeButton != null)
 			{
-				if(savedGameState == GameState.Playing)
+				if(savedGameState == GameState.Starting)
 				{
 					if(challengeButton.collider != null)
 					{

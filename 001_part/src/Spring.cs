@@ -6,13 +6,13 @@ public class Spring : MonoBehaviour
 	public float currentLength;
 	// the step currentLength moves by each Calculate
 	public float velocity;
-	public float stiffness = 10f;
+	public float stiffness = 0.3f;
 	// the share of velocity kept each Calculate
 	public float damping = 0.8f;
 
 	public void Calculate()
 	{
-		velocity += (restLength - currentLength) * stiffness * Time.deltaTime;
+		velocity += (restLength - currentLength) * stiffness;
 		velocity *= damping;
 		currentLength += velocity;
 	}

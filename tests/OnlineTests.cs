@@ -1,0 +1,408 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// J25-J34: sign-in, the friends leaderboard, scores, tournaments, lives, invites, pictures, rivals, the rating
+// prompt and ads, from the sandbox scene, with the server stand-in's bytes and the native side's calls.
+public class OnlineTests
+{
+	// TestWorld.StartSandbox with the server's accounts in place and the device's user chosen before the scene
+	// starts signing in (null: nobody is signed in on the device).
+	internal static void StartSandbox(GameServer server, string localUser)
+	{
+		if (TestWorld.Server != null)
+		{
+			TestWorld.Server.Stop();
+		}
+		TestWorld.Server = server;
+		ServerController.ServerURL = server.Url;
+		NativePlugin.LocalUser = localUser;
+		NativePlugin.Friends.Add("100002;Ann");
+		NativePlugin.Friends.Add("100003;Ben");
+		Scenes.Register();
+		PlayerLoop.LoadScene("SplashScreen");
+		Scenes.Tap("SplashScreen", "startGame", null);
+		TestWorld.Step(20);
+	}
+
+	// Ann and Ben have accounts with these best scores (0: no account).
+	internal static void StartWithFriends(int ann, int ben)
+	{
+		GameServer server = GameServer.Start();
+		if (ann > 0)
+		{
+			server.Accounts[1] = new GameServer.Account { Id = 1, FacebookId = "100002", Best = ann, Seed = 7 };
+		}
+		if (ben > 0)
+		{
+			server.Accounts[2] = new GameServer.Account { Id = 2, FacebookId = "100003", Best = ben, Seed = 9 };
+		}
+		StartSandbox(server, "100001;Player");
+		Assert.True(TestWorld.StepUntil(() => Leaderboard.instance.list.Count > 0, 300));
+	}
+
+	// A saved player past the first run and the tutorials of the power-ups and the shop.
+	static void SavePlayedBefore()
+	{
+		PlayerPrefs.SetString("FIRST_RUN_EVER", "not");
+		PlayerPrefs.SetInt("poweruptutorial_shown_0", 1);
+		PlayerPrefs.SetInt("tutorial_shown_" + (int)TutorialPhase.Store, 1);
+	}
+
+	static void StartRun()
+	{
+		TestWorld.Tap("Menu", "startGame");
+		TestWorld.Tap("Game", "startGame");
+		Assert.Equal(GameState.Playing, Game.CurrentGame.gameState);
+	}
+
+	// a flip with a perfect landing (RunTests' Run.Fly), banked into the score: 1400
+	static void Flip()
+	{
+		TestWorld.Step(30);
+		Run.Fly(-360, 70);
+		Assert.True(TestWorld.StepUntil(() => Game.CurrentGame.scoreCounter.score == 1400, 300));
+	}
+
+	static void EndRun()
+	{
+		Game.CurrentGame.runTimer = Game.CurrentGame.runTime;
+		Assert.True(TestWorld.StepUntil(() => Game.CurrentGame.gameState == GameState.Crashed, 1000));
+	}
+
+	static byte[] Sent(byte type)
+	{
+		return TestWorld.Server.Requests.Last(r => r[4] == type);
+	}
+
+	static string[] Rows()
+	{
+		return Leaderboard.instance.GetComponentsInChildren<LBListItem>().Where(i => i.scoreText)
+			.Select(i => i.rankText.text + " " + i.nameText.text + " " + i.scoreText.text).ToArray();
+	}
+
+	// the object of the leaderboard row showing that name (null: the invite row)
+	static string RowOf(string name)
+	{
+		return Leaderboard.instance.GetComponentsInChildren<LBListItem>().Single(i => (i.nameText ? i.nameText.text : null) == name).name;
+	}
+
+	// a finger put on the button and lifted
+	static void Touch(ButtonController button)
+	{
+		Camera camera = Camera.main;
+		Vector3 offset = button.boundingBox.center - camera.transform.position;
+		float unit = 2f * camera.orthographicSize / Screen.height;
+		Vector3 screen = new Vector3(offset.x / unit + Screen.width * 0.5f, offset.y / unit + Screen.height * 0.5f, 0);
+		Input.SetMouse(screen, true);
+		TestWorld.Step(2);
+		Input.SetMouse(screen, false);
+		TestWorld.Step(1);
+	}
+
+	[Fact]
+	public void J25_AFailedSignInShowsTheLoginButtonWhichSignsIn()
+	{
+		TestWorld.NewDataFolder();
+		StartSandbox(GameServer.Start(), null);
+		GameObject loginButton = Leaderboard.instance.status.facebookLogin;
+		Assert.True(TestWorld.StepUntil(() => loginButton.active, 100));
+		Assert.False(Leaderboard.instance.account.Online);
+		Assert.Empty(TestWorld.Server.Requests);
+
+		TestWorld.Server.TournamentType = 3;
+		TestWorld.Server.QueueAcorns("100001", 25);
+		int acorns = PlayerData.current.hardCurrency;
+		NativePlugin.LocalUser = "100001;Player";
+		TestWorld.Tap("GameCamera", "HideStart");
+		TestWorld.Tap("leaderboard", "LoginFacebook");
+		Assert.True(TestWorld.StepUntil(() => Leaderboard.instance.account.Online, 300));
+
+		Assert.False(loginButton.active);
+		Assert.Equal(new[] { "Facebook_Login(False)", "Facebook_Login(True)", "Facebook_RequestLocalUserData()" },
+			NativePlugin.Calls.Where(c => c.StartsWith("Facebook_Login") || c.StartsWith("Facebook_RequestLocal")));
+		byte[] login = TestWorld.Server.Requests[0];
+		Assert.Equal(new byte[] { 32, 4, 1, 0, 6, (byte)'1', (byte)'0', (byte)'0', (byte)'0', (byte)'0', (byte)'1', 0 }, login.Skip(2).Take(12));
+		Assert.Equal(acorns, BitConverter.ToInt32(login, 15));
+		GameServer.Account account = TestWorld.Server.Accounts.Values.Single();
+		Assert.Equal("100001", account.FacebookId);
+		Assert.Equal(account.Id, Leaderboard.instance.account.AccountId);
+		Assert.Equal(acorns + 25, PlayerData.current.hardCurrency);
+		Assert.Equal(Tournament.Type.Hourly, Tournament.currentType);
+		Assert.Equal(3, Leaderboard.instance.pref.GetByte("TournamentType", 0));
+		Assert.Equal(1, PlayerData.current.Experience);
+	}
+
+	[Fact]
+	public void J26_FriendsWithAccountsAreRankedWithTheirScores()
+	{
+		TestWorld.NewDataFolder();
+		StartWithFriends(4200, 0);
+
+		Assert.Equal(new[] { "#1 Ann 4200", "#2 Player 0" }, Rows());
+		Assert.Equal("inviteItem2", RowOf(null));
+		byte[] friends = Sent(4);
+		Assert.Equal(new byte[] { 0, 3, 2, 0, 6 }, friends.Skip(5).Take(5));
+		byte[] scores = Sent(12);
+		Assert.Equal(Leaderboard.instance.account.AccountId, BitConverter.ToInt64(scores, 7));
+		Assert.Equal(1, BitConverter.ToInt16(scores, 16));
+		Assert.Equal(1L, BitConverter.ToInt64(scores, 18));
+
+		// Ben has no account: the next refresh, on coming back to the menu, asks about him again, then for the
+		// scores and the global list.
+		Leaderboard.instance.minRefreshTime = 0;
+		int sent = TestWorld.Server.Requests.Count;
+		TestWorld.Tap("GameCamera", "HideStart");
+		Assert.True(TestWorld.StepUntil(() => TestWorld.Server.Requests.Count >= sent + 3, 300));
+		Assert.Equal(new byte[] { 4, 12, 13 }, TestWorld.Server.Requests.Skip(sent).Select(r => r[4]).OrderBy(t => t));
+		Assert.Equal(new byte[] { 1, 0, 6 }, Sent(4).Skip(7).Take(3));
+		Assert.Equal(new[] { "#1 Ann 4200", "#2 Player 0" }, Rows());
+	}
+
+	[Fact]
+	public void J27_ARunPassingAFriendSendsTheScoreAndSharesTheRankUp()
+	{
+		TestWorld.NewDataFolder();
+		SavePlayedBefore();
+		StartWithFriends(4200, 1000);
+		TestWorld.Tap("GameCamera", "HideStart");
+		StartRun();
+		Flip();
+		EndRun();
+
+		Assert.True(TestWorld.StepUntil(() => GameObject.Find("RankUpPopup(Clone)") != null, 300));
+		TestWorld.Step(1);
+		long id = Leaderboard.instance.account.AccountId;
+		byte[] score = Sent(11);
+		Assert.Equal(id, BitConverter.ToInt64(score, 6));
+		Assert.Equal(1400, BitConverter.ToInt32(score, 14));
+		Assert.Equal(AntiCheat.ScoreCheck(1400), BitConverter.ToInt16(score, 22));
+		Assert.Equal(AntiCheat.AccountCheck(id), score[25]);
+		Assert.Equal(new byte[] { 0, 0, 255, 255 }, score.Skip(26).Take(4));
+		Assert.True(TestWorld.StepUntil(() => TestWorld.Server.Accounts[id].Best == 1400, 300));
+		Assert.Equal(new[] { "#1 Ann 4200", "#2 Player 1400", "#3 Ben 1000" }, Rows());
+		Transform popup = GameObject.Find("RankUpPopup(Clone)").transform;
+		Assert.Equal("Ben", popup.FindChild("Player0").FindChild("name").GetComponent<tk2dTextMesh>().text);
+		Assert.Equal("Player", popup.FindChild("Player1").FindChild("name").GetComponent<tk2dTextMesh>().text);
+		Assert.Null(GameObject.Find("CrashedPopup(Clone)"));
+
+		TestWorld.Tap("RankUpPopup(Clone)", "shareOnFacebook");
+		string post = NativePlugin.Calls.Single(c => c.StartsWith("Facebook_Post("));
+		Assert.Contains(";name;Player just passed Ben in ", post);
+		Assert.EndsWith(";to;100003)", post);
+		TestWorld.Tap("RankUpPopup(Clone)", "close");
+		TestWorld.Step(2);
+		Assert.Null(GameObject.Find("RankUpPopup(Clone)"));
+		Assert.NotNull(GameObject.Find("CrashedPopup(Clone)"));
+	}
+
+	[Fact]
+	public void J28_AnEndedTournamentShowsTheTopThreeAndShares()
+	{
+		TestWorld.NewDataFolder();
+		GameServer server = GameServer.Start();
+		DateTime yesterday = Tournament.TournamentStart(DateTime.UtcNow, Tournament.Type.Daily).AddDays(-1);
+		server.Accounts[1] = new GameServer.Account { Id = 1, FacebookId = "100002" };
+		server.Accounts[1].TournamentBest[yesterday] = 5000;
+		server.Accounts[2] = new GameServer.Account { Id = 2, FacebookId = "100003" };
+		server.Accounts[2].TournamentBest[yesterday] = 1000;
+		server.Accounts[3] = new GameServer.Account { Id = 3, FacebookId = "100001" };
+		server.Accounts[3].TournamentBest[yesterday] = 3000;
+		StartSandbox(server, "100001;Player");
+		Assert.True(TestWorld.StepUntil(() => Leaderboard.instance.list.Count > 0, 300));
+		TestWorld.Tap("GameCamera", "HideStart");
+		TimeSpan left = Tournament.CurrentTimeLeft();
+		Assert.Equal(left.Days + "D", Leaderboard.instance.timer.dayText.text);
+		Assert.Equal(left.Hours.ToString("00"), Leaderboard.instance.timer.hoursText.text);
+		Assert.Null(GameObject.Find("TournamentEndPopup(Clone)"));
+
+		// the daily tournament the timer was counting down has ended
+		Leaderboard.instance.timer.tournament = new Tournament(Tournament.Type.Daily, yesterday);
+		Assert.True(TestWorld.StepUntil(() => GameObject.Find("TournamentEndPopup(Clone)") != null, 300));
+		TestWorld.Step(1);
+
+		byte[] top = Sent(14);
+		Assert.Equal(2, top[6]);
+		Assert.Equal((long)(yesterday.AddYears(-1969).Ticks / 10000d), BitConverter.ToInt64(top, 7));
+		Assert.Equal(3L, BitConverter.ToInt64(top, 15));
+		Assert.Equal(new byte[] { 1, 0, 2, 0 }, top.Skip(23).Take(4));
+		Assert.Equal(new[] { 1L, 2L }, new[] { BitConverter.ToInt64(top, 27), BitConverter.ToInt64(top, 35) });
+		Transform popup = GameObject.Find("TournamentEndPopup(Clone)").transform;
+		Assert.Equal(new[] { "Ann 5000", "Player 3000", "Ben 1000" }, Enumerable.Range(0, 3)
+			.Select(i => popup.FindChild("Place" + i).FindChild("name").GetComponent<tk2dTextMesh>().text + " " + popup.FindChild("Place" + i).FindChild("score").GetComponent<tk2dTextMesh>().text));
+		Assert.Equal(Tournament.CurrentStarted().Ticks, Leaderboard.instance.pref.GetLong("TournamentStart", 0));
+
+		TestWorld.Tap("TournamentEndPopup(Clone)", "shareOnFacebook");
+		string post = NativePlugin.Calls.Single(c => c.StartsWith("Facebook_Post("));
+		Assert.Contains(";name;I won Silver in ", post);
+		Assert.Contains(";picture;" + SocialData.GetVictoryImagePath(2) + ";", post);
+		Assert.Contains("With the score of 3000 came second", post);
+		TestWorld.Tap("TournamentEndPopup(Clone)", "close");
+		TestWorld.Step(2);
+		Assert.Null(GameObject.Find("TournamentEndPopup(Clone)"));
+	}
+
+	[Fact]
+	public void J29_LivesAreAskedForGiftedAndReceived()
+	{
+		TestWorld.NewDataFolder();
+		SavePlayedBefore();
+		string now = DateTime.Now.ToString();
+		PlayerPrefs.SetInt("hearts_data_exists", 1);
+		PlayerPrefs.SetInt("hearts_count", 1);
+		PlayerPrefs.SetString("hearts_last_rec_time", now);
+		PlayerPrefs.SetString("hearts_last_gain_time", now);
+		StartWithFriends(4200, 1500);
+		TestWorld.Tap("GameCamera", "HideStart");
+
+		// back from a run on the last life, the player gifts one to Ben from his row
+		StartRun();
+		EndRun();
+		TestWorld.Tap("Game", "showMenu");
+		TestWorld.Step(1);
+		TestWorld.Tap(RowOf("Ben"), "challenge");
+		Assert.Equal("Facebook_SendRequest(, You have just received a free life!, to;100003, { \\\"hearts\\\": \\\"1\\\" }, True)", NativePlugin.Calls.Last());
+
+		// and, out of lives, asks friends for some
+		TestWorld.Tap("Menu", "startGame");
+		TestWorld.Tap("Game", "startGame");
+		Assert.Equal(GameState.Starting, Game.CurrentGame.gameState);
+		TestWorld.Tap("OutOfHeartsPopup(Clone)", "RequestLives");
+		Assert.Equal("Facebook_SendRequest(, You have just received a free life!, , { \\\"hearts\\\": \\\"1\\\" }, False)", NativePlugin.Calls.Last());
+		TestWorld.Tap("OutOfHeartsPopup(Clone)", "close");
+		TestWorld.Tap("Game", "showMenu");
+
+		// Ann's gift is found when the game comes back to the front; the player sends her one back
+		NativePlugin.Requests["r7"] = "{\"id\":\"r7\",\"from\":{\"id\":\"100002\",\"name\":\"Ann\"},\"data\":\"{ \\\"hearts\\\": \\\"1\\\" }\"}";
+		GameObject.Find("HeartsManager").SendMessage("OnApplicationPause", false);
+		Assert.True(TestWorld.StepUntil(() => GameObject.Find("HeartsReceivedPopup(Clone)") != null, 300));
+		TestWorld.Step(1);
+		Assert.Contains("Facebook_LoadRequestData(r7)", NativePlugin.Calls);
+		Transform row = GameObject.Find("HeartsReceivedPopup(Clone)").transform.GetComponentInChildren<LifeReceivedEntry>().transform;
+		Assert.Equal("Ann", row.FindChild("Name").GetComponent<tk2dTextMesh>().text);
+		Touch(row.GetComponentInChildren<ButtonController>());
+		Assert.Equal(1, HeartsManager.Data.heartsCount);
+		Assert.Contains("Facebook_SendRequest(, You have just received a free life!, to;100002, { \\\"hearts\\\": \\\"1\\\" }, True)", NativePlugin.Calls);
+		Assert.Contains("Facebook_DeleteRequest(r7)", NativePlugin.Calls);
+		TestWorld.Tap("HeartsReceivedPopup(Clone)", "close");
+		TestWorld.Step(2);
+		Assert.Null(GameObject.Find("HeartsReceivedPopup(Clone)"));
+		Assert.Empty(NativePlugin.Requests);
+	}
+
+	[Fact]
+	public void J30_InvitesGoOutAsATweetAndAFacebookRequest()
+	{
+		TestWorld.NewDataFolder();
+		StartWithFriends(4200, 0);
+		TestWorld.Tap("GameCamera", "HideStart");
+		TestWorld.Tap("Settings", "Switch");
+		ButtonController inviteButton = GameObject.Find("InviteButton").GetComponent<ButtonController>();
+		Assert.True(TestWorld.StepUntil(() => inviteButton.State == ButtonController.ButtonState.Enabled, 100));
+
+		// the player declines the tweet's confirmation: nothing is tweeted
+		TestWorld.Tap("Settings", "invite");
+		Assert.Equal(ButtonController.ButtonState.Disabled, GameObject.Find("EmailButton").GetComponent<ButtonController>().State);
+		TestWorld.Tap("InvitePopup(Clone)", "sendTweet");
+		TestWorld.Step(2);
+		Assert.Contains(NativePlugin.Calls, c => c.StartsWith("Android_Popup(tweet, Do you want to send a tweet:"));
+		Assert.DoesNotContain(NativePlugin.Calls, c => c.StartsWith("Twitter_Tweet("));
+
+		NativePlugin.PopupAnswer = -1;
+		TestWorld.Tap("Settings", "invite");
+		TestWorld.Tap("InvitePopup(Clone)", "sendTweet");
+		TestWorld.Step(2);
+		Assert.Contains("Twitter_Tweet(message;" + SocialData.GetTweetInviteText() + ")", NativePlugin.Calls);
+
+		TestWorld.Tap("Settings", "invite");
+		TestWorld.Tap("InvitePopup(Clone)", "sendFacebookPost");
+		TestWorld.Tap(RowOf(null), "invite");
+		string invite = "Facebook_SendRequest(" + SocialData.GetFacebookInviteHeader() + ", " + SocialData.GetFacebookInviteText() + ", , , False)";
+		Assert.Equal(2, NativePlugin.Calls.Count(c => c == invite));
+		TestWorld.Step(2);
+		Assert.Null(GameObject.Find("InvitePopup(Clone)"));
+	}
+
+	[Fact]
+	public void J31_RowsShowTheDefaultPictureWhenNoneCanBeLoaded()
+	{
+		TestWorld.NewDataFolder();
+		StartWithFriends(4200, 1500);
+		LBListItem[] rows = Leaderboard.instance.GetComponentsInChildren<LBListItem>().Where(i => i.scoreText).ToArray();
+		Rect cell = Leaderboard.instance.atlas.GetUV(0);
+		Func<LBListItem, bool> showsDefault = row => row.image.GetComponent<MeshFilter>().mesh.uv[1].Equals(new Vector2(cell.x + cell.width, cell.y + cell.height))
+			&& row.image.GetComponent<MeshFilter>().mesh.uv[3].Equals(new Vector2(cell.x, cell.y));
+		Assert.True(TestWorld.StepUntil(() => rows.All(showsDefault), 300));
+
+		Assert.Equal(new[] { "100002", "100003", "100001" }, rows.Select(r => r.image.id.id));
+		Assert.All(rows, r => Assert.Equal(Id.Type.FACEBOOK, r.image.id.type));
+	}
+
+	[Fact]
+	public void J32_TheNextFriendAheadShowsInTheRunAndSlidesAwayWhenPassed()
+	{
+		TestWorld.NewDataFolder();
+		SavePlayedBefore();
+		StartWithFriends(4200, 1000);
+		TestWorld.Tap("GameCamera", "HideStart");
+		StartRun();
+		TestWorld.Step(2);
+		Transform hud = GameObject.Find("HUD").transform;
+		Func<string[]> rivals = () => hud.GetComponentsInChildren<DynamicLeaderBoardItem>().Select(r => r.GetComponent<LBListItem>().nameText.text + " " + r.GetComponent<LBListItem>().scoreText.text).ToArray();
+		Assert.Equal(new[] { "Ben 1000" }, rivals());
+
+		Flip();
+		Assert.True(TestWorld.StepUntil(() => rivals().SequenceEqual(new[] { "Ann 4200" }), 300));
+	}
+
+	[Fact]
+	public void J33_RunsCountDownToTheRatingPromptWhoseAnswersAreSaved()
+	{
+		string data = TestWorld.NewDataFolder();
+		SavePlayedBefore();
+		string state = Path.Combine(data, "RatingState.txt");
+		File.WriteAllLines(state, new[] { "1.0", "False", "False", "", "00000000", "2" });
+		StartWithFriends(4200, 0);
+		TestWorld.Tap("GameCamera", "HideStart");
+		StartRun();
+		EndRun();
+		Assert.True(TestWorld.StepUntil(() => File.ReadAllLines(state)[5] == "1", 100));
+		Assert.DoesNotContain("RatingManager.show", TestWorld.Log);
+
+		TestWorld.Tap("Game", "showMenu");
+		StartRun();
+		EndRun();
+		Assert.True(TestWorld.StepUntil(() => TestWorld.Log.Contains("RatingManager.show"), 100));
+
+		// the player's answers, as the native prompt sends them: later, never, rate now
+		GameObject plugins = GameObject.Find("PluginManager");
+		plugins.SendMessage("ios_RatingPostponed");
+		Assert.Equal(new[] { "1.0", "False", "False", "", DateTime.UtcNow.ToString("yyyyMMdd"), "5" }, File.ReadAllLines(state));
+		plugins.SendMessage("ios_RatingCancelled");
+		Assert.Equal("True", File.ReadAllLines(state)[1]);
+		plugins.SendMessage("ios_RatingStarted");
+		Assert.Equal(new[] { "True", "True", "1.0" }, File.ReadAllLines(state).Skip(1).Take(3));
+		Assert.Equal("OpenURL: " + plugins.GetComponent<RatingManager>().RatingUrl, TestWorld.Log.Last());
+	}
+
+	[Fact]
+	public void J34_AdsAreCreatedShownAndHidden()
+	{
+		TestWorld.NewDataFolder();
+		SavePlayedBefore();
+		StartWithFriends(4200, 0);
+		TestWorld.Tap("GameCamera", "HideStart");
+		Assert.Equal(new[] { "AdMob_Init(YOUR_ADMOB_ID, YOUR_TEST_DEVICE_ID)", "AdMob_CreateAd(1, 0, 0, 0, 0, False)" }, NativePlugin.Calls.Where(c => c.StartsWith("AdMob_")));
+
+		TestWorld.Tap("Menu", "startGame");
+		Assert.Equal("AdMob_ShowAd()", NativePlugin.Calls.Last());
+		TestWorld.Tap("Game", "startGame");
+		Assert.Equal("AdMob_HideAd()", NativePlugin.Calls.Last());
+		TestWorld.Tap("Game", "pauseGame");
+		Assert.Equal("AdMob_ShowAd()", NativePlugin.Calls.Last());
+		TestWorld.Tap("Game", "pauseGame");
+		Assert.Equal("AdMob_HideAd()", NativePlugin.Calls.Last());
+	}
+}
