@@ -6,13 +6,6 @@ using Xunit;
 public class MenuTests
 {
 	// a touch lifted over a button that acts only through OnClicked (no Command)
-	internal static void Press(ButtonController button)
-	{
-		Assert.Equal(ButtonController.ButtonState.Enabled, button.State);
-		button.OnClicked(button);
-		TestWorld.Step(1);
-	}
-
 	static ButtonController Button(string name)
 	{
 		return Object.FindObjectsOfType(typeof(ButtonController)).Cast<ButtonController>().Last(b => b.name == name);
@@ -52,7 +45,7 @@ public class MenuTests
 		Escape();
 		Popup exit = GameObject.Find("ExitPopup(Clone)").GetComponent<Popup>();
 		Assert.Equal(ButtonController.ButtonState.Disabled, Button("PlayButton").State);
-		Press(exit.button0);
+		TestWorld.Press(exit.button0);
 		Assert.Null(GameObject.Find("ExitPopup(Clone)"));
 		Assert.Equal(ButtonController.ButtonState.Enabled, Button("PlayButton").State);
 
@@ -65,7 +58,7 @@ public class MenuTests
 		Assert.Equal(ButtonController.ButtonState.Enabled, Button("PlayButton").State);
 
 		Escape();
-		Press(GameObject.Find("ExitPopup(Clone)").GetComponent<Popup>().button1);
+		TestWorld.Press(GameObject.Find("ExitPopup(Clone)").GetComponent<Popup>().button1);
 		Assert.True(PlayerLoop.QuitRequested);
 	}
 
@@ -76,8 +69,8 @@ public class MenuTests
 
 		TestWorld.Tap("Settings", "Switch");
 		Assert.True(TestWorld.StepUntil(() => Button("SoundButton").State == ButtonController.ButtonState.Enabled, 60));
-		Press(Button("MusicButton"));
-		Press(Button("SoundButton"));
+		TestWorld.Press(Button("MusicButton"));
+		TestWorld.Press(Button("SoundButton"));
 		Assert.Equal(0, PlayerPrefs.GetInt("settings_music"));
 		Assert.Equal(0, PlayerPrefs.GetInt("settings_sfx"));
 		Assert.False(PlayerData.current.MusicEnabled);

@@ -8,25 +8,6 @@ using Xunit;
 // prompt and ads, from the sandbox scene, with the server stand-in's bytes and the native side's calls.
 public class OnlineTests
 {
-	// TestWorld.StartSandbox with the server's accounts in place and the device's user chosen before the scene
-	// starts signing in (null: nobody is signed in on the device).
-	internal static void StartSandbox(GameServer server, string localUser)
-	{
-		if (TestWorld.Server != null)
-		{
-			TestWorld.Server.Stop();
-		}
-		TestWorld.Server = server;
-		ServerController.ServerURL = server.Url;
-		NativePlugin.LocalUser = localUser;
-		NativePlugin.Friends.Add("100002;Ann");
-		NativePlugin.Friends.Add("100003;Ben");
-		Scenes.Register();
-		PlayerLoop.LoadScene("SplashScreen");
-		Scenes.Tap("SplashScreen", "startGame", null);
-		TestWorld.Step(20);
-	}
-
 	// Ann and Ben have accounts with these best scores (0: no account).
 	internal static void StartWithFriends(int ann, int ben)
 	{
@@ -39,7 +20,7 @@ public class OnlineTests
 		{
 			server.Accounts[2] = new GameServer.Account { Id = 2, FacebookId = "100003", Best = ben, Seed = 9 };
 		}
-		StartSandbox(server, "100001;Player");
+		TestWorld.StartSandbox("100001;Player", server);
 		Assert.True(TestWorld.StepUntil(() => Leaderboard.instance.list.Count > 0, 300));
 	}
 
@@ -106,7 +87,7 @@ public class OnlineTests
 	public void J25_AFailedSignInShowsTheLoginButtonWhichSignsIn()
 	{
 		TestWorld.NewDataFolder();
-		StartSandbox(GameServer.Start(), null);
+		TestWorld.StartSandbox(null);
 		GameObject loginButton = Leaderboard.instance.status.facebookLogin;
 		Assert.True(TestWorld.StepUntil(() => loginButton.active, 100));
 		Assert.False(Leaderboard.instance.account.Online);
@@ -210,7 +191,7 @@ public class OnlineTests
 		server.Accounts[2].TournamentBest[yesterday] = 1000;
 		server.Accounts[3] = new GameServer.Account { Id = 3, FacebookId = "100001" };
 		server.Accounts[3].TournamentBest[yesterday] = 3000;
-		StartSandbox(server, "100001;Player");
+		TestWorld.StartSandbox("100001;Player", server);
 		Assert.True(TestWorld.StepUntil(() => Leaderboard.instance.list.Count > 0, 300));
 		TestWorld.Tap("GameCamera", "HideStart");
 		TimeSpan left = Tournament.CurrentTimeLeft();

@@ -85,7 +85,7 @@ public class ProgressTests
 		Assert.True(TestWorld.StepUntil(() => PlayerPrefs.GetInt("player_hardCurrency") == 76, 300));
 		Assert.Equal("2", popup.levelText.text);
 		Assert.Equal("2", GameObject.Find("XP").GetComponent<XPView>().textView.text);
-		MenuTests.Press(popup.continueButton);
+		TestWorld.Press(popup.continueButton);
 		Assert.Null(GameObject.Find("LevelUpPopup(Clone)"));
 	}
 

@@ -143,7 +143,7 @@ public class ProtocolTests
 		TestWorld.NewDataFolder();
 		GameServer server = GameServer.Start();
 		server.Stop();
-		OnlineTests.StartSandbox(server, "100001;Player");
+		TestWorld.StartSandbox("100001;Player", server);
 		Assert.True(TestWorld.StepUntil(() => Leaderboard.instance.status.status == LBStatusIndicator.Status.NoConnection, 300));
 
 		Assert.False(Leaderboard.instance.account.Online);

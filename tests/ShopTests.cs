@@ -83,7 +83,7 @@ public class ShopTests
 		Assert.True(TestWorld.StepUntil(() => GameObject.Find("GoalCompletedPopup(Clone)") != null, 10));
 
 		TestWorld.Tap("Shop", "PurchaseItem", "0,2");
-		MenuTests.Press(GameObject.Find("PurchaseCoinsPopup(Clone)").GetComponent<PurchaseCoinsPopup>().cancelButton);
+		TestWorld.Press(GameObject.Find("PurchaseCoinsPopup(Clone)").GetComponent<PurchaseCoinsPopup>().cancelButton);
 		Assert.Null(GameObject.Find("PurchaseCoinsPopup(Clone)"));
 		Assert.False(PlayerData.current.IsItemOwned(0, 2));
 		Assert.Equal(1250, PlayerData.current.softCurrency);
@@ -122,7 +122,7 @@ public class ShopTests
 		Assert.False(PlayerData.current.IsItemOwned(0, 1));
 		PurchaseCoinsPopup offer = GameObject.Find("PurchaseCoinsPopup(Clone)").GetComponent<PurchaseCoinsPopup>();
 		Assert.Equal("Buy 1000 coins for 10 acorns?", offer.messageText.text);
-		MenuTests.Press(offer.okButton);
+		TestWorld.Press(offer.okButton);
 		Assert.Null(GameObject.Find("PurchaseCoinsPopup(Clone)"));
 		Assert.Equal(1000, PlayerPrefs.GetInt("player_softCurrency"));
 		Assert.Equal(60, PlayerPrefs.GetInt("player_hardCurrency"));
@@ -187,7 +187,7 @@ public class ShopTests
 		OpenShop(0, 5);
 		TestWorld.Tap("Shop", "PurchaseItem", "0,1");
 
-		MenuTests.Press(GameObject.Find("PurchaseCoinsPopup(Clone)").GetComponent<PurchaseCoinsPopup>().okButton);
+		TestWorld.Press(GameObject.Find("PurchaseCoinsPopup(Clone)").GetComponent<PurchaseCoinsPopup>().okButton);
 
 		Assert.EndsWith(".small, 1, True)", NativePlugin.Calls.Last());
 		Assert.Equal(0, PlayerData.current.softCurrency);

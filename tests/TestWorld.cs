@@ -31,17 +31,18 @@ public static class TestWorld
 		return Application.persistentDataPath;
 	}
 
-	// The example's start: the splash screen's tap loads protoSandbox, which runs until the menu is up and the
-	// leaderboard has signed in against the server stand-in. Data saved before in this data folder is kept.
-	public static void StartSandbox()
+	// The example's start: the splash screen's tap loads protoSandbox, which runs until the menu is up; the
+	// leaderboard signs in over the next frames. The device's user is signed in (null: nobody is), and the server
+	// stand-in may be one a test has filled with accounts. Data saved before in this data folder is kept.
+	public static void StartSandbox(string localUser = "100001;Player", GameServer server = null)
 	{
 		if (Server != null)
 		{
 			Server.Stop();
 		}
-		Server = GameServer.Start();
+		Server = server != null ? server : GameServer.Start();
 		ServerController.ServerURL = Server.Url;
-		NativePlugin.LocalUser = "100001;Player";
+		NativePlugin.LocalUser = localUser;
 		NativePlugin.Friends.Add("100002;Ann");
 		NativePlugin.Friends.Add("100003;Ben");
 		Scenes.Register();
@@ -76,6 +77,17 @@ public static class TestWorld
 		{
 			throw new InvalidOperationException("nothing took the tap " + target + " " + command);
 		}
+		Step(1);
+	}
+
+	// A press on a button that carries no command (its work is in its click handler), as the button does on release.
+	public static void Press(ButtonController button)
+	{
+		if (button.State != ButtonController.ButtonState.Enabled)
+		{
+			throw new InvalidOperationException(button.name + " takes no press");
+		}
+		button.OnClicked(button);
 		Step(1);
 	}
 
