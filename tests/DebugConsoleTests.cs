@@ -187,10 +187,7 @@ public class DebugConsoleTests
 	static Vector3 Screen(DButton button)
 	{
 		BoxCollider box = button.GetComponent<BoxCollider>();
-		Camera camera = DSys.Instance.camera;
-		Vector3 world = box.transform.TransformPoint(box.center) - camera.transform.position;
-		float pixels = UnityEngine.Screen.height / (2 * camera.orthographicSize);
-		return new Vector3(world.x * pixels + UnityEngine.Screen.width * 0.5f, world.y * pixels + UnityEngine.Screen.height * 0.5f, 0);
+		return TestWorld.ScreenPoint(DSys.Instance.camera, box.transform.TransformPoint(box.center));
 	}
 
 	// Unlocks with the code, then clicks the main view's button with that handler.

@@ -70,19 +70,6 @@ public class OnlineTests
 		return Leaderboard.instance.GetComponentsInChildren<LBListItem>().Single(i => (i.nameText ? i.nameText.text : null) == name).name;
 	}
 
-	// a finger put on the button and lifted
-	static void Touch(ButtonController button)
-	{
-		Camera camera = Camera.main;
-		Vector3 offset = button.boundingBox.center - camera.transform.position;
-		float unit = 2f * camera.orthographicSize / Screen.height;
-		Vector3 screen = new Vector3(offset.x / unit + Screen.width * 0.5f, offset.y / unit + Screen.height * 0.5f, 0);
-		Input.SetMouse(screen, true);
-		TestWorld.Step(2);
-		Input.SetMouse(screen, false);
-		TestWorld.Step(1);
-	}
-
 	[Fact]
 	public void J25_AFailedSignInShowsTheLoginButtonWhichSignsIn()
 	{
@@ -263,7 +250,7 @@ public class OnlineTests
 		Assert.Contains("Facebook_LoadRequestData(r7)", NativePlugin.Calls);
 		Transform row = GameObject.Find("HeartsReceivedPopup(Clone)").transform.GetComponentInChildren<LifeReceivedEntry>().transform;
 		Assert.Equal("Ann", row.FindChild("Name").GetComponent<tk2dTextMesh>().text);
-		Touch(row.GetComponentInChildren<ButtonController>());
+		Run.Press(row.GetComponentInChildren<ButtonController>(), 2);
 		Assert.Equal(1, HeartsManager.Data.heartsCount);
 		Assert.Contains("Facebook_SendRequest(, You have just received a free life!, to;100002, { \\\"hearts\\\": \\\"1\\\" }, True)", NativePlugin.Calls);
 		Assert.Contains("Facebook_DeleteRequest(r7)", NativePlugin.Calls);

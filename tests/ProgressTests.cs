@@ -23,20 +23,6 @@ public class ProgressTests
 		TestWorld.Tap("Game", "startGame");
 	}
 
-	// the kart thrown up, turned over backwards and landed, as the physics engine would move it
-	static void BackFlip()
-	{
-		Transform kart = Game.CurrentGame.CurrentKart.transform.parent;
-		kart.position += new Vector3(0, 20, 0);
-		TestWorld.Step(30);
-		for (int i = 1; i <= 18; i++)
-		{
-			kart.rotation = Quaternion.Euler(0, 0, 20 * i);
-			TestWorld.Step(1);
-		}
-		kart.position -= new Vector3(0, 20, 0);
-	}
-
 	[Fact]
 	public void ACompletedGoalPaysXPAndCoinsAndTheNextGoalIsSaved()
 	{
@@ -46,7 +32,8 @@ public class ProgressTests
 		int xp = PlayerData.current.Experience;
 		int coins = PlayerData.current.softCurrency;
 
-		BackFlip();
+		TestWorld.Step(30);
+		Run.Fly(360, 30);
 		Assert.True(TestWorld.StepUntil(() => GameObject.Find("GoalCompletedPopup(Clone)") != null, 10));
 		Assert.Equal("Do 1 backflips", GameObject.Find("GoalCompletedPopup(Clone)").GetComponent<GoalCompletedPopup>().goalNameCaption.text);
 
@@ -119,7 +106,8 @@ public class ProgressTests
 		PlayerPrefs.SetInt("goals_backFlipsDone", 2);
 		StartRun();
 
-		BackFlip();
+		TestWorld.Step(30);
+		Run.Fly(360, 30);
 
 		Assert.True(TestWorld.StepUntil(() => GameObject.Find("GoalCompletedPopup(Clone)") != null, 10));
 		Assert.Equal("Do 3 backflips", GameObject.Find("GoalCompletedPopup(Clone)").GetComponent<GoalCompletedPopup>().goalNameCaption.text);

@@ -398,10 +398,12 @@ public static class Run
 	// a finger on the button for some frames, then lifted
 	public static void Press(string button, int frames)
 	{
-		Camera camera = Camera.main;
-		Vector3 offset = GameObject.Find(button).GetComponent<ButtonController>().boundingBox.center - camera.transform.position;
-		float unit = 2f * camera.orthographicSize / Screen.height;
-		Vector3 screen = new Vector3(offset.x / unit + Screen.width * 0.5f, offset.y / unit + Screen.height * 0.5f, 0);
+		Press(GameObject.Find(button).GetComponent<ButtonController>(), frames);
+	}
+
+	public static void Press(ButtonController button, int frames)
+	{
+		Vector3 screen = TestWorld.ScreenPoint(Camera.main, button.boundingBox.center);
 		Input.SetMouse(screen, true);
 		TestWorld.Step(frames);
 		Input.SetMouse(screen, false);
