@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -53,9 +54,14 @@ public class OnlineTests
 		Assert.True(TestWorld.StepUntil(() => Game.CurrentGame.gameState == GameState.Crashed, 1000));
 	}
 
+	// The last message of that type that reached the server stand-in, waiting a while for one on its way.
 	static byte[] Sent(byte type)
 	{
-		return TestWorld.Server.Requests.Last(r => r[4] == type);
+		for (int i = 0; i < 400 && !TestWorld.Received().Any(r => r[4] == type); i++)
+		{
+			Thread.Sleep(5);
+		}
+		return TestWorld.Received().Last(r => r[4] == type);
 	}
 
 	static string[] Rows()
@@ -78,7 +84,7 @@ public class OnlineTests
 		GameObject loginButton = Leaderboard.instance.status.facebookLogin;
 		Assert.True(TestWorld.StepUntil(() => loginButton.active, 100));
 		Assert.False(Leaderboard.instance.account.Online);
-		Assert.Empty(TestWorld.Server.Requests);
+		Assert.Empty(TestWorld.Received());
 
 		TestWorld.Server.TournamentType = 3;
 		TestWorld.Server.QueueAcorns("100001", 25);
@@ -91,7 +97,7 @@ public class OnlineTests
 		Assert.False(loginButton.active);
 		Assert.Equal(new[] { "Facebook_Login(False)", "Facebook_Login(True)", "Facebook_RequestLocalUserData()" },
 			NativePlugin.Calls.Where(c => c.StartsWith("Facebook_Login") || c.StartsWith("Facebook_RequestLocal")));
-		byte[] login = TestWorld.Server.Requests[0];
+		byte[] login = TestWorld.Received()[0];
 		Assert.Equal(new byte[] { 32, 4, 1, 0, 6, (byte)'1', (byte)'0', (byte)'0', (byte)'0', (byte)'0', (byte)'1', 0 }, login.Skip(2).Take(12));
 		Assert.Equal(acorns, BitConverter.ToInt32(login, 15));
 		GameServer.Account account = TestWorld.Server.Accounts.Values.Single();
@@ -121,10 +127,10 @@ public class OnlineTests
 		// Ben has no account: the next refresh, on coming back to the menu, asks about him again, then for the
 		// scores and the global list.
 		Leaderboard.instance.minRefreshTime = 0;
-		int sent = TestWorld.Server.Requests.Count;
+		int sent = TestWorld.Received().Length;
 		TestWorld.Tap("GameCamera", "HideStart");
-		Assert.True(TestWorld.StepUntil(() => TestWorld.Server.Requests.Count >= sent + 3, 300));
-		Assert.Equal(new byte[] { 4, 12, 13 }, TestWorld.Server.Requests.Skip(sent).Select(r => r[4]).OrderBy(t => t));
+		Assert.True(TestWorld.StepUntil(() => TestWorld.Received().Length >= sent + 3, 300));
+		Assert.Equal(new byte[] { 4, 12, 13 }, TestWorld.Received().Skip(sent).Select(r => r[4]).OrderBy(t => t));
 		Assert.Equal(new byte[] { 1, 0, 6 }, Sent(4).Skip(7).Take(3));
 		Assert.Equal(new[] { "#1 Ann 4200", "#2 Player 0" }, Rows());
 	}

@@ -110,7 +110,7 @@ public class ProtocolTests
 		Assert.Equal(passed != null, GameObject.Find("RankUpPopup(Clone)") != null);
 		Assert.Equal(rows, Leaderboard.instance.GetComponentsInChildren<LBListItem>().Where(i => i.scoreText)
 			.Select(i => i.rankText.text + " " + i.nameText.text + " " + i.scoreText.text));
-		Assert.Equal(sent, TestWorld.StepUntil(() => TestWorld.Server.Requests.Any(r => r[4] == 11), sent ? 300 : 20));
+		Assert.Equal(sent, TestWorld.StepUntil(() => TestWorld.Received().Any(r => r[4] == 11), sent ? 300 : 20));
 	}
 
 	// A tournament saved as running when the game was last closed is reported at the next sign-in once it has ended.
@@ -126,9 +126,9 @@ public class ProtocolTests
 		profile.SetByte("TournamentType", (byte)Tournament.Type.Daily);
 		profile.Save();
 		OnlineTests.StartWithFriends(4200, 0);
-		TestWorld.Step(5);
+		TestWorld.StepUntil(() => TestWorld.Received().Any(r => r[4] == 14), reported ? 300 : 5);
 
-		byte[] top = TestWorld.Server.Requests.LastOrDefault(r => r[4] == 14);
+		byte[] top = TestWorld.Received().LastOrDefault(r => r[4] == 14);
 		Assert.Equal(reported, top != null);
 		if (reported)
 		{

@@ -31,9 +31,10 @@ public static class TestWorld
 		return Application.persistentDataPath;
 	}
 
-	// The example's start: the splash screen's tap loads protoSandbox, which runs until the menu is up; the
-	// leaderboard signs in over the next frames. The device's user is signed in (null: nobody is), and the server
-	// stand-in may be one a test has filled with accounts. Data saved before in this data folder is kept.
+	// The example's start: the splash screen's tap loads protoSandbox, which runs until the menu is up and, with a
+	// device user signed in (null: nobody is), until the leaderboard has signed in and shows its list, or shows that
+	// there is no connection. The server stand-in may be one a test has filled with accounts. Data saved before in
+	// this data folder is kept.
 	public static void StartSandbox(string localUser = "100001;Player", GameServer server = null)
 	{
 		if (Server != null)
@@ -49,6 +50,19 @@ public static class TestWorld
 		PlayerLoop.LoadScene("SplashScreen");
 		Scenes.Tap("SplashScreen", "startGame", null);
 		Step(20);
+		if (localUser != null)
+		{
+			StepUntil(() => Leaderboard.instance.list.Count > 0 || Leaderboard.instance.status.status == LBStatusIndicator.Status.NoConnection, 300);
+		}
+	}
+
+	// What the server stand-in has received so far, in order; its thread adds to the list.
+	public static byte[][] Received()
+	{
+		lock (Server)
+		{
+			return Server.Requests.ToArray();
+		}
 	}
 
 	public static void Step(int frames)
