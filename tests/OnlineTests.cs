@@ -223,11 +223,7 @@ public class OnlineTests
 	{
 		TestWorld.NewDataFolder();
 		SavePlayedBefore();
-		string now = DateTime.Now.ToString();
-		PlayerPrefs.SetInt("hearts_data_exists", 1);
-		PlayerPrefs.SetInt("hearts_count", 1);
-		PlayerPrefs.SetString("hearts_last_rec_time", now);
-		PlayerPrefs.SetString("hearts_last_gain_time", now);
+		Run.SaveHearts(1, 0, 0);
 		StartWithFriends(4200, 1500);
 		TestWorld.Tap("GameCamera", "HideStart");
 

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -80,10 +79,7 @@ public class ProgressTests
 	public void ARunUsesAHeartAndOneComesBackAfterTheInterval()
 	{
 		SavedPlayer();
-		PlayerPrefs.SetInt("hearts_data_exists", 1);
-		PlayerPrefs.SetInt("hearts_count", 2);
-		PlayerPrefs.SetString("hearts_last_rec_time", DateTime.Now.ToString());
-		PlayerPrefs.SetString("hearts_last_gain_time", DateTime.Now.AddSeconds(-17).ToString());
+		Run.SaveHearts(2, 0, 17);
 
 		StartRun();
 
@@ -146,10 +142,7 @@ public class ProgressTests
 	public void HeartsComeBackFromTheSavedTimes(int saved, int secondsSinceQuit, int secondsSinceLastHeart, int hearts)
 	{
 		SavedPlayer();
-		PlayerPrefs.SetInt("hearts_data_exists", 1);
-		PlayerPrefs.SetInt("hearts_count", saved);
-		PlayerPrefs.SetString("hearts_last_rec_time", DateTime.Now.AddSeconds(-secondsSinceQuit).ToString());
-		PlayerPrefs.SetString("hearts_last_gain_time", DateTime.Now.AddSeconds(-secondsSinceLastHeart).ToString());
+		Run.SaveHearts(saved, secondsSinceQuit, secondsSinceLastHeart);
 
 		TestWorld.StartSandbox();
 
@@ -158,20 +151,19 @@ public class ProgressTests
 		Assert.Equal("x" + hearts, GameObject.Find("Hearts").GetComponent<HeartsView>().heartCountText.text);
 	}
 
-	// no heart: the popup instead of a run; a refill is asked of the store (unpaid: nothing), a paid answer
+	// no heart (J5's mistake): the popup instead of a run; a refill is asked of the store (unpaid: nothing), a paid answer
 	// (sent here as the billing service would) gives 5 hearts and the popup closes
 	[Fact]
 	public void WithoutHeartsThePopupShowsAndARefillClosesIt()
 	{
 		SavedPlayer();
-		PlayerPrefs.SetInt("hearts_data_exists", 1);
-		PlayerPrefs.SetInt("hearts_count", 0);
-		PlayerPrefs.SetString("hearts_last_rec_time", DateTime.Now.ToString());
-		PlayerPrefs.SetString("hearts_last_gain_time", DateTime.Now.ToString());
+		Run.SaveHearts(0, 0, 0);
 		StartRun();
 
 		Assert.Equal(GameState.Starting, Game.CurrentGame.gameState);
 		Assert.NotNull(GameObject.Find("OutOfHeartsPopup(Clone)"));
+		Assert.Null(GameObject.Find("PowerupSelector(Clone)"));
+		Assert.Equal(0, PlayerPrefs.GetInt("hearts_count"));
 		Assert.EndsWith("0.99", GameObject.Find("PurchaseButton").GetComponent<ButtonController>().Caption);
 		TestWorld.Tap("OutOfHeartsPopup(Clone)", "PurchaseLives");
 		TestWorld.Step(1);

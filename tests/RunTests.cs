@@ -4,7 +4,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// J5-J15, a run: start (first run, no hearts), powerups bought in the selector, lean and jump, stunts and score,
+// J5-J15, a run: start (first run; no hearts is in ProgressTests), powerups bought in the selector, lean and jump, stunts and score,
 // coins, the endless level, crash and respawn, powerups in the run, run end and result, pause, tutorials.
 public class RunTests
 {
@@ -31,26 +31,6 @@ public class RunTests
 		Assert.Equal(3, PlayerPrefs.GetInt("hearts_count"));
 		Assert.Equal(0, PlayerPrefs.GetInt("goals_biggestComboScore"));
 		Assert.Equal(1000f, Game.CurrentGame.CurrentKart.driver.handToKartJoints[0].breakForce);
-	}
-
-	[Fact]
-	public void WithoutHeartsPlayShowsTheOutOfHeartsPopupAndStartsNoRun()
-	{
-		TestWorld.NewDataFolder();
-		Run.SavePlayer();
-		PlayerPrefs.SetInt("hearts_data_exists", 1);
-		PlayerPrefs.SetInt("hearts_count", 0);
-		PlayerPrefs.SetString("hearts_last_rec_time", DateTime.Now.ToString());
-		PlayerPrefs.SetString("hearts_last_gain_time", DateTime.Now.ToString());
-		TestWorld.StartSandbox();
-
-		Run.OpenSelector();
-		TestWorld.Tap("Game", "startGame");
-
-		Assert.NotNull(GameObject.Find("OutOfHeartsPopup(Clone)"));
-		Assert.Null(GameObject.Find("PowerupSelector(Clone)"));
-		Assert.Equal(GameState.Starting, Game.CurrentGame.gameState);
-		Assert.Equal(0, PlayerPrefs.GetInt("hearts_count"));
 	}
 
 	[Fact]
@@ -355,6 +335,15 @@ public static class Run
 	public static void SavePlayer()
 	{
 		PlayerPrefs.SetString("FIRST_RUN_EVER", "not");
+	}
+
+	// hearts as HeartsManager saves them at a quit, the times given as seconds before now
+	public static void SaveHearts(int count, int secondsSinceQuit, int secondsSinceLastHeart)
+	{
+		PlayerPrefs.SetInt("hearts_data_exists", 1);
+		PlayerPrefs.SetInt("hearts_count", count);
+		PlayerPrefs.SetString("hearts_last_rec_time", DateTime.Now.AddSeconds(-secondsSinceQuit).ToString());
+		PlayerPrefs.SetString("hearts_last_gain_time", DateTime.Now.AddSeconds(-secondsSinceLastHeart).ToString());
 	}
 
 	// start screen, Play, and the powerup tutorial's button once it shows
