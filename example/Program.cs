@@ -32,17 +32,9 @@ public static class Program
 		Application.SetDataFolder(dataFolder);
 
 		GameServer server = GameServer.Start();
-		ServerController.ServerURL = server.Url;
-		NativePlugin.LocalUser = "100001;Player";
-		NativePlugin.Friends.Add("100002;Ann");
-		NativePlugin.Friends.Add("100003;Ben");
 		server.Accounts[1] = new GameServer.Account { Id = 1, FacebookId = "100002", Best = 4200, Seed = 7 };
 		server.Accounts[2] = new GameServer.Account { Id = 2, FacebookId = "100003", Best = 1500, Seed = 9 };
-
-		Scenes.Register();
-		PlayerLoop.LoadScene("SplashScreen");
-		// the splash screen's button sends this when tapped
-		Scenes.Tap("SplashScreen", "startGame", null);
+		Start(server, "100001;Player");
 
 		Thread reader = new Thread(() =>
 		{
@@ -59,6 +51,20 @@ public static class Program
 		PlayerLoop.FrameStarted += ApplyTyped;
 		PlayerLoop.Run(frames, 1f / 30f, true);
 		server.Stop();
+	}
+
+	// The game pointed at the server, the device's user (null: nobody signed in) with the friends Ann and Ben,
+	// and the splash screen loaded and tapped; the loop then runs it.
+	public static void Start(GameServer server, string localUser)
+	{
+		ServerController.ServerURL = server.Url;
+		NativePlugin.LocalUser = localUser;
+		NativePlugin.Friends.Add("100002;Ann");
+		NativePlugin.Friends.Add("100003;Ben");
+		Scenes.Register();
+		PlayerLoop.LoadScene("SplashScreen");
+		// the splash screen's button sends this when tapped
+		Scenes.Tap("SplashScreen", "startGame", null);
 	}
 
 	// one typed line a frame, at its start

@@ -73,11 +73,11 @@ public class GameServer
 				HttpListenerContext context = listener.GetContext();
 				var body = new MemoryStream();
 				context.Request.InputStream.CopyTo(body);
-				byte[] reply;
+				byte[] request = body.ToArray(), reply;
 				lock (this)
 				{
-					Requests.Add(body.ToArray());
-					reply = answer(body.ToArray());
+					Requests.Add(request);
+					reply = answer(request);
 				}
 				context.Response.ContentType = "application/octet-stream";
 				context.Response.ContentLength64 = reply.Length;

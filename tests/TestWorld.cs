@@ -42,13 +42,7 @@ public static class TestWorld
 			Server.Stop();
 		}
 		Server = server != null ? server : GameServer.Start();
-		ServerController.ServerURL = Server.Url;
-		NativePlugin.LocalUser = localUser;
-		NativePlugin.Friends.Add("100002;Ann");
-		NativePlugin.Friends.Add("100003;Ben");
-		Scenes.Register();
-		PlayerLoop.LoadScene("SplashScreen");
-		Scenes.Tap("SplashScreen", "startGame", null);
+		Program.Start(Server, localUser);
 		Step(20);
 		if (localUser != null)
 		{

@@ -111,13 +111,7 @@ namespace UnityEngine
 		// Sends OnApplicationPause(paused) to every behaviour.
 		public static void Pause(bool paused)
 		{
-			foreach (MonoBehaviour b in behaviours.ToArray())
-			{
-				if (b.awoken && !b.destroyed && b.gameObject.InScene)
-				{
-					Messages.Send(b, "OnApplicationPause", paused, true);
-				}
-			}
+			SendToAll("OnApplicationPause", paused, true);
 		}
 
 		// Destroys every object, prefabs and kept ones too, and clears the pending work, the time, the input
@@ -193,12 +187,18 @@ namespace UnityEngine
 			if (!QuitRequested)
 			{
 				QuitRequested = true;
-				foreach (MonoBehaviour b in behaviours.ToArray())
+				SendToAll("OnApplicationQuit", null, false);
+			}
+		}
+
+		// To every behaviour of the scene that got Awake, enabled or not.
+		static void SendToAll(string message, object value, bool withValue)
+		{
+			foreach (MonoBehaviour b in behaviours.ToArray())
+			{
+				if (b.awoken && !b.destroyed && b.gameObject.InScene)
 				{
-					if (b.awoken && !b.destroyed && b.gameObject.InScene)
-					{
-						Messages.Send(b, "OnApplicationQuit", null, false);
-					}
+					Messages.Send(b, message, value, withValue);
 				}
 			}
 		}
