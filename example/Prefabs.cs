@@ -217,6 +217,7 @@ public static partial class Scenes
 		head.AddComponent<Head>().suckerParticlePrefab = Particles(prefabs, "Sucker").transform;
 		head.AddComponent<FaceController>();
 		Obj(head.transform, "Face").AddComponent<Quad>();
+		ragdoll.headBody = head.GetComponent<Rigidbody>();
 		GameObject hip = Limb(ragdoll.transform, "Hip", 0, 0);
 		Obj(hip.transform, "Tail").AddComponent<Tail>();
 		ragdoll.handToKartJoints = new HingeJoint[] { Limb(ragdoll.transform, "Hand", 0.6f, 0.6f).AddComponent<HingeJoint>() };

@@ -232,9 +232,6 @@ public static partial class Scenes
 		bar.buyButtonColor = Color.green;
 		bar.equipButtonColor = new Color(1, 0.8f, 0, 1);
 		bar.equippedItemSprite = Sprite(bar.transform, "Equipped");
-		TouchDetector touchArea = Add<TouchDetector>(bar.transform, "TouchArea");
-		touchArea.gameObject.AddComponent<BoxCollider>().size = new Vector3(400, 150, 1);
-		bar.touchDetectors = new TouchDetector[] { touchArea };
 		bar.itemCategories = new ShopItemCategory[] {
 			Category(bar.transform, "Category_Karts", shop.gameObject, Shop.ItemCategoryNames.Karts, "Kart", "Racer", "Monster"),
 			Category(bar.transform, "Category_Wheels", shop.gameObject, Shop.ItemCategoryNames.Wheels, "Wheels", "Slicks", "Spikes"),
@@ -242,10 +239,16 @@ public static partial class Scenes
 			Category(bar.transform, "Category_Accessories", shop.gameObject, Shop.ItemCategoryNames.Accessories, "Nothing", "Flag", "Horn"),
 			Currencies(bar.transform, shop.gameObject) };
 		bar.tabBar = Add<ShopCategoryTabBar>(bar.transform, "TabBar");
+		bar.tabBar.transform.localPosition = new Vector3(0, 120, 0);
+		// a swipe over the tabs does not scroll the cards
+		TouchDetector touchArea = Add<TouchDetector>(bar.tabBar.transform, "TouchArea");
+		touchArea.gameObject.AddComponent<BoxCollider>().size = new Vector3(400, 40, 1);
+		bar.touchDetectors = new TouchDetector[] { touchArea };
 		bar.tabBar.tabButtons = new ButtonController[5];
 		for (int i = 0; i < 5; i++)
 		{
 			ButtonController tab = Button(bar.tabBar.transform, "Tab" + i, bar.gameObject, "showCategory");
+			tab.transform.localPosition = new Vector3(80 * i - 160, 0, 0);
 			tab.Parameters = i.ToString();
 			tab.gameObject.AddComponent<ButtonSpriteController>().sprite = tab.sprite;
 			bar.tabBar.tabButtons[i] = tab;

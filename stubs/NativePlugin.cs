@@ -1,7 +1,7 @@
 // Stand-in for the device's native plugin side (behind PluginManager.Call): records every call and
 // answers as the native plugin would, on the next frame, by SendMessage to the "PluginManager" object.
-// Sign-in, friends and incoming app requests come from the host-set fields below; billing always
-// answers unpaid; init and ad calls get no answer.
+// Sign-in, friends, incoming app requests and the player's answers to the popups come from the host-set
+// fields below; billing always answers unpaid; init, ad and loading-indicator calls get no answer.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -19,6 +19,10 @@ public static class NativePlugin
 
 	// The button index Android_Popup answers with: -1 confirms, -2 declines.
 	public static int PopupAnswer = -2;
+
+	// What the player answers the rating prompt: ios_RatingStarted (rate), ios_RatingPostponed (later) or
+	// ios_RatingCancelled (never).
+	public static string RatingAnswer = "ios_RatingPostponed";
 
 	// Every call as "method(arg, arg...)", in order.
 	public static List<string> Calls = new List<string>();
@@ -72,6 +76,9 @@ public static class NativePlugin
 				break;
 			case "Android_Popup":
 				Answer("android_PopupResult", "id;" + args[0] + ";result;" + PopupAnswer);
+				break;
+			case "IOS_ShowRatingPopup":
+				Answer(RatingAnswer, string.Empty);
 				break;
 			case "Twitter_Tweet":
 				Answer("twitter_TweetSuccess", string.Empty);

@@ -184,16 +184,16 @@ public class OnlineTests
 		server.Accounts[2].TournamentBest[yesterday] = 1000;
 		server.Accounts[3] = new GameServer.Account { Id = 3, FacebookId = "100001" };
 		server.Accounts[3].TournamentBest[yesterday] = 3000;
+		// the game was last closed during yesterday's daily tournament
+		Preference profile = new Preference(Leaderboard.Folder + "profile.txt");
+		profile.SetLong("TournamentStart", yesterday.Ticks);
+		profile.SetByte("TournamentType", (byte)Tournament.Type.Daily);
+		profile.Save();
 		TestWorld.StartSandbox("100001;Player", server);
-		Assert.True(TestWorld.StepUntil(() => Leaderboard.instance.list.Count > 0, 300));
 		TestWorld.Tap("GameCamera", "HideStart");
 		TimeSpan left = Tournament.CurrentTimeLeft();
 		Assert.Equal(left.Days + "D", Leaderboard.instance.timer.dayText.text);
 		Assert.Equal(left.Hours.ToString("00"), Leaderboard.instance.timer.hoursText.text);
-		Assert.Null(GameObject.Find("TournamentEndPopup(Clone)"));
-
-		// the daily tournament the timer was counting down has ended
-		Leaderboard.instance.timer.tournament = new Tournament(Tournament.Type.Daily, yesterday);
 		Assert.True(TestWorld.StepUntil(() => GameObject.Find("TournamentEndPopup(Clone)") != null, 300));
 		TestWorld.Step(1);
 
@@ -216,6 +216,10 @@ public class OnlineTests
 		TestWorld.Tap("TournamentEndPopup(Clone)", "close");
 		TestWorld.Step(2);
 		Assert.Null(GameObject.Find("TournamentEndPopup(Clone)"));
+
+		// the tournament that the timer counts down ends while the game runs
+		Leaderboard.instance.timer.tournament = new Tournament(Tournament.Type.Daily, yesterday);
+		Assert.True(TestWorld.StepUntil(() => GameObject.Find("TournamentEndPopup(Clone)") != null, 300));
 	}
 
 	[Fact]
@@ -327,34 +331,35 @@ public class OnlineTests
 		Assert.True(TestWorld.StepUntil(() => rivals().SequenceEqual(new[] { "Ann 4200" }), 300));
 	}
 
-	[Fact]
-	public void J33_RunsCountDownToTheRatingPromptWhoseAnswersAreSaved()
+	// the player's answer to the device's rating prompt: later, never, rate now
+	[Theory]
+	[InlineData("ios_RatingPostponed", 2, "False", "False", "", "5")]
+	[InlineData("ios_RatingCancelled", 1, "True", "False", "", "0")]
+	[InlineData("ios_RatingStarted", 1, "True", "True", "1.0", "0")]
+	public void J33_RunsCountDownToTheRatingPromptWhoseAnswerIsSaved(string answer, int runsLeft, string disabled, string rated, string version, string eventsLeft)
 	{
 		string data = TestWorld.NewDataFolder();
 		SavePlayedBefore();
+		NativePlugin.RatingAnswer = answer;
 		string state = Path.Combine(data, "RatingState.txt");
-		File.WriteAllLines(state, new[] { "1.0", "False", "False", "", "00000000", "2" });
+		File.WriteAllLines(state, new[] { "1.0", "False", "False", "", "00000000", runsLeft.ToString() });
 		StartWithFriends(4200, 0);
 		TestWorld.Tap("GameCamera", "HideStart");
+		for (int left = runsLeft - 1; left > 0; left--)
+		{
+			StartRun();
+			EndRun();
+			Assert.True(TestWorld.StepUntil(() => File.ReadAllLines(state)[5] == left.ToString(), 100));
+			Assert.DoesNotContain("RatingManager.show", TestWorld.Log);
+			TestWorld.Tap("Game", "showMenu");
+		}
 		StartRun();
 		EndRun();
-		Assert.True(TestWorld.StepUntil(() => File.ReadAllLines(state)[5] == "1", 100));
-		Assert.DoesNotContain("RatingManager.show", TestWorld.Log);
 
-		TestWorld.Tap("Game", "showMenu");
-		StartRun();
-		EndRun();
-		Assert.True(TestWorld.StepUntil(() => TestWorld.Log.Contains("RatingManager.show"), 100));
-
-		// the player's answers, as the native prompt sends them: later, never, rate now
-		GameObject plugins = GameObject.Find("PluginManager");
-		plugins.SendMessage("ios_RatingPostponed");
-		Assert.Equal(new[] { "1.0", "False", "False", "", DateTime.UtcNow.ToString("yyyyMMdd"), "5" }, File.ReadAllLines(state));
-		plugins.SendMessage("ios_RatingCancelled");
-		Assert.Equal("True", File.ReadAllLines(state)[1]);
-		plugins.SendMessage("ios_RatingStarted");
-		Assert.Equal(new[] { "True", "True", "1.0" }, File.ReadAllLines(state).Skip(1).Take(3));
-		Assert.Equal("OpenURL: " + plugins.GetComponent<RatingManager>().RatingUrl, TestWorld.Log.Last());
+		string today = DateTime.UtcNow.ToString("yyyyMMdd");
+		Assert.True(TestWorld.StepUntil(() => File.ReadAllLines(state)[4] == today, 100));
+		Assert.Equal(new[] { "1.0", disabled, rated, version, today, eventsLeft }, File.ReadAllLines(state));
+		Assert.Equal(rated == "True", TestWorld.Log.Contains("OpenURL: " + GameObject.Find("PluginManager").GetComponent<RatingManager>().RatingUrl));
 	}
 
 	[Fact]

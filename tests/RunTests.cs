@@ -186,8 +186,17 @@ public class RunTests
 		Assert.NotSame(crashed, respawned);
 		Assert.Equal(GameState.Playing, Game.CurrentGame.gameState);
 		Assert.Equal(body.velocity.x * (1 - Game.CurrentGame.crashSpeedPenalty), respawned.rigidbody.velocity.x, 3);
-		TestWorld.Step(60);
+		TestWorld.Step(30);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(KartController)));
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(Ragdoll)));
 		Assert.Equal(0f, Game.CurrentGame.scoreCounter.score);
+		// the respawned kart falls onto the level, as the physics engine would drop it
+		for (int i = 0; i < 100 && respawned.IsFlying; i++)
+		{
+			respawned.transform.parent.position += new Vector3(0, -0.1f, 0);
+			TestWorld.Step(1);
+		}
+		Run.End();
 	}
 
 	[Fact]

@@ -45,15 +45,15 @@ public class ShopTests
 		ScrollBox box = bar.itemCategories[2].GetComponent<ScrollBox>();
 		Transform first = box.items[0].transform;
 		Assert.Equal(0f, first.localPosition.x, 1);
-		// a swipe to the left above the cards (the bar's touch area stops scrolling), at a device's frame rate:
-		// the menu's frame time is taken from the clock
+		// a swipe to the left over the cards, at a device's frame rate: the menu's frame time is taken from the clock
+		float y = TestWorld.ScreenPoint(Camera.main, first.position).y;
 		for (int px = 800; px >= 200; px -= 100)
 		{
-			Input.SetMouse(new Vector3(px, 620, 0), true);
+			Input.SetMouse(new Vector3(px, y, 0), true);
 			Thread.Sleep(33);
 			TestWorld.Step(1);
 		}
-		Input.SetMouse(new Vector3(200, 620, 0), false);
+		Input.SetMouse(new Vector3(200, y, 0), false);
 		TestWorld.Step(60);
 		float x = first.localPosition.x;
 		Assert.True(x < -box.itemOffset + 1);

@@ -336,11 +336,6 @@ public class Leaderboard : MonoBehaviour
 			Logger.Log("Online");
 			if(FacebookManager.IsLoggedIn){
 				friendList.RequestFriendList();
-				
-				if(savedTournament != null){
-					TournamentEnded(savedTournament);
-					savedTournament = null;
-				}
 			}else{
 				if(FBVisible){
 					status.ShowFacebookLogin();
@@ -365,6 +360,11 @@ public class Leaderboard : MonoBehaviour
 	
 	public void FriendListReady(){
 		fbScores.RequestScores();
+		
+		if(savedTournament != null){
+			TournamentEnded(savedTournament);
+			savedTournament = null;
+		}
 	}
 	
 	public void UpdateList(){

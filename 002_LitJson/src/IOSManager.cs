@@ -7,9 +7,13 @@ public class IOSManager : UnityPlugin
 	#region DOCUMENTED
 	public override bool[] Available { get { return new bool[]{ true, false, false }; } }
 	public override void Initialize () {}
+	void Awake ()
+	{
+		plugin = GetComponent<PluginManager>();
+	}
 	public static void ShowRatingPopup (string appName)
 	{
-		return;
+		plugin.Call("IOS_ShowRatingPopup", new object[] { appName });
 	}
 	public static void ShowWebPopup (string url, float width, float height, bool showToolbar, bool showCloseButton)
 	{
@@ -57,15 +61,16 @@ public class IOSManager : UnityPlugin
 
 	public static void ShowLoadingIndicator (string text, bool lockInput)
 	{
-		return;
+		plugin.Call("IOS_ShowLoadingIndicator", new object[] { text, lockInput });
 	}
 	public static void HideLoadingIndicator ()
 	{
-		return;
+		plugin.Call("IOS_HideLoadingIndicator", new object[] { });
 	}
 	#endregion
 	
 	#region IOS_SPECIFIC
+	private static PluginManager plugin;
 	public static Action UserIsRatingApp;
 	public static Action UserPostponedRating;
 	public static Action UserCancelledRating;
