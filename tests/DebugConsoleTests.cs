@@ -48,6 +48,7 @@ public class DebugConsoleTests
 		Directory.CreateDirectory(data + "/saves");
 		File.WriteAllText(data + "/saves/old.txt", "old");
 		File.WriteAllBytes(data + "/notes.txt", new byte[1536]);
+		File.WriteAllBytes(data + "/shot.png", new byte[16]);
 		TestWorld.StartSandbox();
 		DFileView files = Open<DFileView>("cFileView");
 		DButton delete = Button(files, "cDelete");
@@ -71,6 +72,13 @@ public class DebugConsoleTests
 
 		Click(Button(files, "cFolderUp"));
 		Assert.Contains("notes.txt", Rows(files).Select(r => r.Text.text));
+
+		Click(Row(files, "shot.png").openButton);
+		DImageView image = DSys.Instance.GetComponentsInChildren<DImageView>().Single();
+		Assert.True(image.Visible);
+		Click(Button(image, "cBack"));
+		Assert.True(files.Visible);
+		Assert.False(image.Visible);
 	}
 
 	[Fact]

@@ -167,7 +167,9 @@ public class ProgressTests
 		Assert.EndsWith("0.99", GameObject.Find("PurchaseButton").GetComponent<ButtonController>().Caption);
 		TestWorld.Tap("OutOfHeartsPopup(Clone)", "PurchaseLives");
 		TestWorld.Step(1);
-		Assert.Equal("IAB_PurchaseProduct(" + OutOfHeartsPopup.refillProductId + ", 1, True)", NativePlugin.Calls.Last());
+		// the purchase, with the device's loading indicator until the unpaid answer
+		Assert.Equal(new[] { "IAB_PurchaseProduct(" + OutOfHeartsPopup.refillProductId + ", 1, True)", "IOS_ShowLoadingIndicator(Processing..., True)",
+			"IOS_HideLoadingIndicator()" }, NativePlugin.Calls.Skip(NativePlugin.Calls.Count - 3));
 		Assert.Equal(0, HeartsManager.Instance.currentHearts);
 		Assert.NotNull(GameObject.Find("OutOfHeartsPopup(Clone)"));
 

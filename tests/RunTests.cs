@@ -248,7 +248,8 @@ public class RunTests
 		CrashedPopup popup = GameObject.Find("CrashedPopup(Clone)").GetComponent<CrashedPopup>();
 		Assert.True(TestWorld.StepUntil(() => popup.scoreText.text == "500", 100));
 		Assert.True(TestWorld.StepUntil(() => TestWorld.Server.Accounts.Values.Any(a => a.FacebookId == "100001" && a.Best == 500), 300));
-		Assert.Equal(Level.Current.seed, TestWorld.Server.Accounts.Values.Single(a => a.FacebookId == "100001").Seed);
+		int seed = Level.Current.seed;
+		Assert.Equal(seed, TestWorld.Server.Accounts.Values.Single(a => a.FacebookId == "100001").Seed);
 
 		TestWorld.Tap("Game", "playAgain");
 
@@ -258,6 +259,7 @@ public class RunTests
 		Assert.NotNull(GameObject.Find("PowerupSelector(Clone)"));
 		Assert.Equal(GameState.Starting, Game.CurrentGame.gameState);
 		Assert.Equal(0f, Game.CurrentGame.scoreCounter.score);
+		Assert.NotEqual(seed, Level.Current.seed);
 	}
 
 	[Fact]

@@ -144,8 +144,11 @@ public class ShopTests
 		TestWorld.Tap("Shop", "PurchaseItem", "5,4");
 		TestWorld.Step(2);
 
-		Assert.StartsWith("IAB_PurchaseProduct(", NativePlugin.Calls.Last());
-		Assert.EndsWith(".small, 1, True)", NativePlugin.Calls.Last());
+		// the purchase, with the device's loading indicator until the unpaid answer
+		string[] calls = NativePlugin.Calls.Skip(NativePlugin.Calls.Count - 3).ToArray();
+		Assert.StartsWith("IAB_PurchaseProduct(", calls[0]);
+		Assert.EndsWith(".small, 1, True)", calls[0]);
+		Assert.Equal(new[] { "IOS_ShowLoadingIndicator(Processing..., True)", "IOS_HideLoadingIndicator()" }, calls.Skip(1));
 		Assert.Equal(70, PlayerData.current.hardCurrency);
 		Assert.False(Shop.Instance.PurchaseInProgress);
 	}
@@ -189,7 +192,7 @@ public class ShopTests
 
 		TestWorld.Press(GameObject.Find("PurchaseCoinsPopup(Clone)").GetComponent<PurchaseCoinsPopup>().okButton);
 
-		Assert.EndsWith(".small, 1, True)", NativePlugin.Calls.Last());
+		Assert.EndsWith(".small, 1, True)", NativePlugin.Calls.Last(c => c.StartsWith("IAB_PurchaseProduct(")));
 		Assert.Equal(0, PlayerData.current.softCurrency);
 		Assert.Equal(5, PlayerData.current.hardCurrency);
 	}
@@ -218,8 +221,7 @@ public class ShopTests
 
 		Scenes.Tap("Shop", "PurchaseItem", "5,5");
 		Scenes.Tap("Shop", "PurchaseItem", "5,4");
-		Assert.Single(NativePlugin.Calls, c => c.StartsWith("IAB_PurchaseProduct("));
-		string call = NativePlugin.Calls.Last();
+		string call = NativePlugin.Calls.Single(c => c.StartsWith("IAB_PurchaseProduct("));
 		string product = call.Substring(call.IndexOf('(') + 1, call.IndexOf(',') - call.IndexOf('(') - 1);
 		Assert.EndsWith(".medium", product);
 

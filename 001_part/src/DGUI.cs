@@ -11,6 +11,7 @@ public class DGUI
     {
         GameObject obj = new GameObject("Button");
         obj.transform.parent = transform;
+        obj.transform.localPosition = new Vector3(0, 0, -1);
 
         DButton button = obj.AddComponent<DButton>();
         button.X = rect.x;
@@ -24,6 +25,7 @@ public class DGUI
     {
         GameObject obj = new GameObject("Box");
         obj.transform.parent = transform;
+        obj.transform.localPosition = new Vector3(0, 0, 1);
 
         DBox box = obj.AddComponent<DBox>();
         box.X = rect.x;

@@ -109,31 +109,34 @@ namespace UnityEngine
 		}
 	}
 
+	// The generator's state is its seed, which moves on with every number drawn.
 	public static class Random
 	{
 		static int currentSeed = Environment.TickCount;
-		static System.Random source = new System.Random(currentSeed);
 
 		public static int seed
 		{
 			get { return currentSeed; }
-			set
-			{
-				currentSeed = value;
-				source = new System.Random(value);
-			}
+			set { currentSeed = value; }
+		}
+
+		// the next 24 random bits, from a linear congruential step of the seed
+		static uint Next()
+		{
+			currentSeed = (int)((uint)currentSeed * 1664525u + 1013904223u);
+			return (uint)currentSeed >> 8;
 		}
 
 		// min included, max excluded.
 		public static int Range(int min, int max)
 		{
-			return min < max ? source.Next(min, max) : min;
+			return min < max ? min + (int)(Next() % (uint)(max - min)) : min;
 		}
 
 		// Both ends included.
 		public static float Range(float min, float max)
 		{
-			return min + (max - min) * (source.Next(0x1000001) / (float)0x1000000);
+			return min + (max - min) * (Next() / (float)0xFFFFFF);
 		}
 	}
 
