@@ -1,5 +1,5 @@
-// Plays Unity's part for the game: data folder, game server, the device's user, the scenes, and the player
-// loop in real time with the engine's log on the console. Typed lines are taps and keys:
+// Plays Unity's part for the game: data folder, game server, picture service, the device's user, the scenes, and
+// the player loop in real time with the engine's log on the console. Typed lines are taps and keys:
 //   <object> <command> [argument]   a button whose TargetObject is <object> and Command is <command>
 //   key <KeyCode>                   that key, pressed for one frame
 //   quit                            (or the end of input) ends the loop
@@ -34,7 +34,8 @@ public static class Program
 		GameServer server = GameServer.Start();
 		server.Accounts[1] = new GameServer.Account { Id = 1, FacebookId = "100002", Best = 4200, Seed = 7 };
 		server.Accounts[2] = new GameServer.Account { Id = 2, FacebookId = "100003", Best = 1500, Seed = 9 };
-		Start(server, "100001;Player");
+		PictureServer pictures = PictureServer.Start("100001", "100002", "100003");
+		Start(server, pictures, "100001;Player");
 
 		Thread reader = new Thread(() =>
 		{
@@ -51,13 +52,15 @@ public static class Program
 		PlayerLoop.FrameStarted += ApplyTyped;
 		PlayerLoop.Run(frames, 1f / 30f, true);
 		server.Stop();
+		pictures.Stop();
 	}
 
-	// The game pointed at the server, the device's user (null: nobody signed in) with the friends Ann and Ben,
-	// and the splash screen loaded and tapped; the loop then runs it.
-	public static void Start(GameServer server, string localUser)
+	// The game pointed at the server and the picture service, the device's user (null: nobody signed in) with the
+	// friends Ann and Ben, and the splash screen loaded and tapped; the loop then runs it.
+	public static void Start(GameServer server, PictureServer pictures, string localUser)
 	{
 		ServerController.ServerURL = server.Url;
+		LBImageAtlas.PictureURL = pictures.Url;
 		NativePlugin.LocalUser = localUser;
 		NativePlugin.Friends.Add("100002;Ann");
 		NativePlugin.Friends.Add("100003;Ben");

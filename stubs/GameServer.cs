@@ -34,6 +34,16 @@ public class GameServer
 
 	public static GameServer Start(int port = 0)
 	{
+		var server = new GameServer();
+		server.listener = Listen(server.serve, out string url, port);
+		server.Url = url;
+		return server;
+	}
+
+	// An HTTP listener on the loopback address, on a free port unless one is given, that hands each request in turn to
+	// serve on a background thread.
+	public static HttpListener Listen(Action<HttpListenerContext> serve, out string url, int port = 0)
+	{
 		if (port == 0)
 		{
 			var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -41,13 +51,24 @@ public class GameServer
 			port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
 		}
-		var server = new GameServer();
-		server.Url = "http://" + IPAddress.Loopback + ":" + port + "/";
-		server.listener = new HttpListener();
-		server.listener.Prefixes.Add(server.Url);
-		server.listener.Start();
-		new Thread(server.listen) { IsBackground = true }.Start();
-		return server;
+		url = "http://" + IPAddress.Loopback + ":" + port + "/";
+		var listener = new HttpListener();
+		listener.Prefixes.Add(url);
+		listener.Start();
+		new Thread(() =>
+		{
+			while (listener.IsListening)
+			{
+				try
+				{
+					serve(listener.GetContext());
+				}
+				catch (Exception)
+				{
+				}
+			}
+		}) { IsBackground = true }.Start();
+		return listener;
 	}
 
 	public void Stop()
@@ -64,30 +85,20 @@ public class GameServer
 		}
 	}
 
-	void listen()
+	void serve(HttpListenerContext context)
 	{
-		while (listener.IsListening)
+		var body = new MemoryStream();
+		context.Request.InputStream.CopyTo(body);
+		byte[] request = body.ToArray(), reply;
+		lock (this)
 		{
-			try
-			{
-				HttpListenerContext context = listener.GetContext();
-				var body = new MemoryStream();
-				context.Request.InputStream.CopyTo(body);
-				byte[] request = body.ToArray(), reply;
-				lock (this)
-				{
-					Requests.Add(request);
-					reply = answer(request);
-				}
-				context.Response.ContentType = "application/octet-stream";
-				context.Response.ContentLength64 = reply.Length;
-				context.Response.OutputStream.Write(reply, 0, reply.Length);
-				context.Response.Close();
-			}
-			catch (Exception)
-			{
-			}
+			Requests.Add(request);
+			reply = answer(request);
 		}
+		context.Response.ContentType = "application/octet-stream";
+		context.Response.ContentLength64 = reply.Length;
+		context.Response.OutputStream.Write(reply, 0, reply.Length);
+		context.Response.Close();
 	}
 
 	// Header: two bytes the server ignores, 32, the version code 4, then the message type.

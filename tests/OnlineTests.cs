@@ -10,7 +10,7 @@ using Xunit;
 public class OnlineTests
 {
 	// Ann and Ben have accounts with these best scores (0: no account).
-	internal static void StartWithFriends(int ann, int ben)
+	internal static void StartWithFriends(int ann, int ben, PictureServer pictures = null)
 	{
 		GameServer server = GameServer.Start();
 		if (ann > 0)
@@ -21,7 +21,7 @@ public class OnlineTests
 		{
 			server.Accounts[2] = new GameServer.Account { Id = 2, FacebookId = "100003", Best = ben, Seed = 9 };
 		}
-		TestWorld.StartSandbox("100001;Player", server);
+		TestWorld.StartSandbox("100001;Player", server, pictures);
 		Assert.True(TestWorld.StepUntil(() => Leaderboard.instance.list.Count > 0, 300));
 	}
 
@@ -296,18 +296,25 @@ public class OnlineTests
 	}
 
 	[Fact]
-	public void J31_RowsShowTheDefaultPictureWhenNoneCanBeLoaded()
+	public void J31_RowsShowTheirPicturesFromTheAtlasOrTheDefault()
 	{
 		TestWorld.NewDataFolder();
-		StartWithFriends(4200, 1500);
+		StartWithFriends(4200, 1500, PictureServer.Start("100001", "100002"));
+		LBImageAtlas atlas = Leaderboard.instance.atlas;
 		LBListItem[] rows = Leaderboard.instance.GetComponentsInChildren<LBListItem>().Where(i => i.scoreText).ToArray();
-		Rect cell = Leaderboard.instance.atlas.GetUV(0);
-		Func<LBListItem, bool> showsDefault = row => row.image.GetComponent<MeshFilter>().mesh.uv[1].Equals(new Vector2(cell.x + cell.width, cell.y + cell.height))
-			&& row.image.GetComponent<MeshFilter>().mesh.uv[3].Equals(new Vector2(cell.x, cell.y));
-		Assert.True(TestWorld.StepUntil(() => rows.All(showsDefault), 300));
+		Func<LBListItem, int> cell = row => Enumerable.Range(0, 25).Single(i => row.image.GetComponent<MeshFilter>().mesh.uv[3].Equals(new Vector2(atlas.GetUV(i).x, atlas.GetUV(i).y)));
+		Assert.True(TestWorld.StepUntil(() => rows.All(r => cell(r) != 1), 300));
 
+		// Ann and the player have their pictures, each in its own cell; Ben has none and keeps the default
 		Assert.Equal(new[] { "100002", "100003", "100001" }, rows.Select(r => r.image.id.id));
-		Assert.All(rows, r => Assert.Equal(Id.Type.FACEBOOK, r.image.id.type));
+		Assert.Equal(0, cell(rows[1]));
+		Assert.NotEqual(cell(rows[0]), cell(rows[2]));
+		foreach (LBListItem row in new[] { rows[0], rows[2] })
+		{
+			Rect uv = atlas.GetUV(cell(row));
+			Color[] shown = ((Texture2D)atlas.material.mainTexture).GetPixels((int)Math.Round(uv.x * 256), (int)Math.Round(uv.y * 256), 50, 50, 0);
+			Assert.Equal(PictureServer.Picture(row.image.id.id).GetPixels(), shown);
+		}
 	}
 
 	[Fact]

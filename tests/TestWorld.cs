@@ -12,6 +12,7 @@ using UnityEngine;
 public static class TestWorld
 {
 	public static GameServer Server;
+	public static PictureServer Pictures;
 	public static readonly List<string> Log = new List<string>();
 
 	static TestWorld()
@@ -33,16 +34,18 @@ public static class TestWorld
 
 	// The example's start: the splash screen's tap loads protoSandbox, which runs until the menu is up and, with a
 	// device user signed in (null: nobody is), until the leaderboard has signed in and shows its list, or shows that
-	// there is no connection. The server stand-in may be one a test has filled with accounts. Data saved before in
-	// this data folder is kept.
-	public static void StartSandbox(string localUser = "100001;Player", GameServer server = null)
+	// there is no connection. The server stand-in may be one a test has filled with accounts, the picture service one
+	// that has pictures (by default it has none). Data saved before in this data folder is kept.
+	public static void StartSandbox(string localUser = "100001;Player", GameServer server = null, PictureServer pictures = null)
 	{
 		if (Server != null)
 		{
 			Server.Stop();
+			Pictures.Stop();
 		}
 		Server = server != null ? server : GameServer.Start();
-		Program.Start(Server, localUser);
+		Pictures = pictures != null ? pictures : PictureServer.Start();
+		Program.Start(Server, Pictures, localUser);
 		Step(20);
 		if (localUser != null)
 		{

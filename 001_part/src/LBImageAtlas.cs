@@ -24,6 +24,8 @@ public class LBImageAtlas : MonoBehaviour
     /// </summary>
     const int imageCount = 23;
     
+    public static string PictureURL = "https://graph.facebook.com/";
+
     public Material material;
 
     bool init;
@@ -176,7 +178,7 @@ public class LBImageAtlas : MonoBehaviour
             LBImage loadingImage = new LBImage();
             loadingImages.Add(loadingImage);
             loadingImage.id = id;
-            loadingImage.www = new WWW("https://graph.facebook.com/" + id.id + "/picture");
+            loadingImage.www = new WWW(PictureURL + id.id + "/picture");
         }
         return true;
     }
