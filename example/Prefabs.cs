@@ -75,6 +75,30 @@ public static partial class Scenes
 		return button;
 	}
 
+	static ButtonController Place(ButtonController button, float x, float y)
+	{
+		button.transform.localPosition = new Vector3(x, y, 0);
+		return button;
+	}
+
+	// a card's buy and info buttons side by side at its foot, below the leaderboard's rows and narrow enough to stay
+	// apart from the next card's
+	static void Foot(ButtonController buy, ButtonController info)
+	{
+		Place(buy, -17, -125).GetComponent<BoxCollider>().size = new Vector3(30, 20, 1);
+		Place(info, 17, -125).GetComponent<BoxCollider>().size = new Vector3(30, 20, 1);
+	}
+
+	// a popup's buttons side by side at that height, 100 apart: at the foot of the screen, or just above it for the
+	// popups that come over the result popup
+	static void SideBySide(float y, params ButtonController[] buttons)
+	{
+		for (int i = 0; i < buttons.Length; i++)
+		{
+			Place(buttons[i], 100 * i - 50 * (buttons.Length - 1), y);
+		}
+	}
+
 	static ParticleSystem Particles(Transform parent, string name)
 	{
 		return Add<ParticleSystem>(parent, name);
@@ -261,14 +285,16 @@ public static partial class Scenes
 	{
 		PowerupSelector selector = Add<PowerupSelector>(prefabs, "PowerupSelector");
 		selector.topBarAnchor = Add<tk2dCameraAnchor>(selector.transform, "TopBar");
-		Button(selector.topBarAnchor.transform, "BackButton", null, "showMenu");
-		selector.offerButton = Button(selector.transform, "OfferButton", null, "GetPromotions");
+		selector.topBarAnchor.transform.localPosition = new Vector3(0, 130, 0);
+		Place(Button(selector.topBarAnchor.transform, "BackButton", null, "showMenu"), -200, 0);
+		selector.offerButton = Place(Button(selector.transform, "OfferButton", null, "GetPromotions"), -150, -100);
 		Transform panel = Obj(selector.transform, "Panel").transform;
-		selector.playButton = Button(panel, "PlayButton", null, "startGame");
+		selector.playButton = Place(Button(panel, "PlayButton", null, "startGame"), 150, -100);
 		string[] names = { "Head start", "Extra time", "Insurance" };
 		for (int i = 0; i < 3; i++)
 		{
 			PowerupSelectorItem item = Add<PowerupSelectorItem>(panel, "Powerup" + i);
+			item.transform.localPosition = new Vector3(70 * i - 70, 0, 0);
 			item.powerupType = (PowerupType)i;
 			item.powerupName = names[i];
 			item.price = 5 + 5 * i;
@@ -276,6 +302,7 @@ public static partial class Scenes
 			item.priceCaption = Text(item.transform, "Price");
 			item.buyButton = Button(item.transform, "BuyButton", null, null);
 			item.infoButton = Button(item.transform, "InfoButton", null, null);
+			Foot(item.buyButton, item.infoButton);
 			item.lockIcon = Sprite(item.transform, "Lock");
 			item.unlockInfo = Obj(item.transform, "UnlockInfo");
 			item.unlockLevel = Text(item.unlockInfo.transform, "UnlockLevel");
@@ -306,6 +333,7 @@ public static partial class Scenes
 		popup.exitButton = Button(popup.transform, "ExitButton", null, null);
 		popup.continueButton = Button(popup.transform, "ContinueButton", null, null);
 		popup.retryButton = Button(popup.transform, "RetryButton", null, null);
+		SideBySide(-150, popup.exitButton, popup.continueButton, popup.retryButton);
 		popup.textContent = Text(popup.transform, "Score");
 		popup.coinText = Text(popup.transform, "Coins");
 		popup.goalViews = GoalViews(popup.transform);
@@ -318,6 +346,7 @@ public static partial class Scenes
 		CrashedPopup popup = Add<CrashedPopup>(prefabs, "CrashedPopup");
 		popup.playAgainButton = Button(popup.transform, "PlayAgainButton", null, null);
 		popup.menuButton = Button(popup.transform, "MenuButton", null, null);
+		SideBySide(-150, popup.playAgainButton, popup.menuButton);
 		popup.scoreText = Text(popup.transform, "Score");
 		popup.coinsText = Text(popup.transform, "Coins");
 		popup.headerText = Text(popup.transform, "Header");
@@ -335,7 +364,7 @@ public static partial class Scenes
 	{
 		LevelUpPopUp popup = Add<LevelUpPopUp>(prefabs, "LevelUpPopup");
 		popup.levelText = Text(popup.transform, "Level");
-		popup.continueButton = Button(popup.transform, "ContinueButton", null, null);
+		popup.continueButton = Place(Button(popup.transform, "ContinueButton", null, null), 0, -150);
 		popup.particleSystem = Particles(popup.transform, "Stars");
 		return popup.transform;
 	}
@@ -356,6 +385,7 @@ public static partial class Scenes
 		popup.text = Text(popup.transform, "Text");
 		popup.button0 = Button(popup.transform, "Button0", null, null);
 		popup.button1 = Button(popup.transform, "Button1", null, null);
+		SideBySide(-150, popup.button0, popup.button1);
 		return popup.transform;
 	}
 
@@ -366,6 +396,7 @@ public static partial class Scenes
 		popup.messageText = Text(popup.transform, "Message", "Buy # $ for % &?");
 		popup.okButton = Button(popup.transform, "OkButton", null, null);
 		popup.cancelButton = Button(popup.transform, "CancelButton", null, null);
+		SideBySide(-150, popup.okButton, popup.cancelButton);
 		return popup.transform;
 	}
 
@@ -374,8 +405,8 @@ public static partial class Scenes
 		OutOfHeartsPopup popup = Add<OutOfHeartsPopup>(prefabs, "OutOfHeartsPopup");
 		popup.purchaseLivesButton = Button(popup.transform, "PurchaseButton", popup.gameObject, "PurchaseLives");
 		popup.purchaseLivesButton.Caption = "Refill for %";
-		Button(popup.transform, "AskButton", popup.gameObject, "RequestLives");
-		Button(popup.transform, "CloseButton", popup.gameObject, "close");
+		SideBySide(-150, popup.purchaseLivesButton, Button(popup.transform, "AskButton", popup.gameObject, "RequestLives"),
+			Button(popup.transform, "CloseButton", popup.gameObject, "close"));
 		return popup.transform;
 	}
 
@@ -389,7 +420,7 @@ public static partial class Scenes
 		entry.gameObject.AddComponent<ScrollableListItem>();
 		Text(entry.transform, "Name");
 		Add<LBImageFrame>(entry.transform, "Avatar").width = 16;
-		Button(entry.transform, "SendButton", null, null);
+		Place(Button(entry.transform, "SendButton", null, null), 80, 0);
 		popup.requestObjectPrefab = entry.transform;
 		Button(popup.transform, "CloseButton", popup.gameObject, "close").transform.localPosition = new Vector3(0, -60, 0);
 		return popup.transform;
@@ -401,7 +432,7 @@ public static partial class Scenes
 		popup.emailButton = Button(popup.transform, "EmailButton", popup.gameObject, "sendEmail");
 		popup.facebookButton = Button(popup.transform, "FacebookButton", popup.gameObject, "sendFacebookPost");
 		popup.twitterButton = Button(popup.transform, "TwitterButton", popup.gameObject, "sendTweet");
-		Button(popup.transform, "CloseButton", popup.gameObject, "close");
+		SideBySide(-150, popup.emailButton, popup.facebookButton, popup.twitterButton, Button(popup.transform, "CloseButton", popup.gameObject, "close"));
 		return popup.transform;
 	}
 
@@ -409,7 +440,7 @@ public static partial class Scenes
 	{
 		CreditsPopup popup = Add<CreditsPopup>(prefabs, "CreditsPopup");
 		Text(popup.transform, "Credits", "Credits");
-		popup.closeButton = Button(popup.transform, "CloseButton", null, null);
+		popup.closeButton = Place(Button(popup.transform, "CloseButton", null, null), 0, -150);
 		return popup.transform;
 	}
 
@@ -423,7 +454,7 @@ public static partial class Scenes
 		{
 			TutorialPopup popup = Add<TutorialPopup>(prefabs, "Tutorial" + (TutorialPhase)i);
 			Text(popup.transform, "Text", ((TutorialPhase)i).ToString());
-			ButtonController ok = Button(popup.transform, "OkButton", null, commands[i], 0, true);
+			ButtonController ok = Place(Button(popup.transform, "OkButton", null, commands[i], 0, true), 0, -150);
 			popup.releaseButtonsOnClose = i == (int)TutorialPhase.Shop;
 			popups[i] = popup.transform;
 			if (i == (int)TutorialPhase.Powerup)
@@ -532,8 +563,7 @@ public static partial class Scenes
 	{
 		RankUpPopup popup = Add<RankUpPopup>(prefabs, "RankUpPopup");
 		popup.players = new Transform[] { Row(At(popup.transform, "Player0", 0, 10)), Row(At(popup.transform, "Player1", 0, -10)) };
-		Button(popup.transform, "ShareButton", popup.gameObject, "shareOnFacebook");
-		Button(popup.transform, "CloseButton", popup.gameObject, "close");
+		SideBySide(-125, Button(popup.transform, "ShareButton", popup.gameObject, "shareOnFacebook"), Button(popup.transform, "CloseButton", popup.gameObject, "close"));
 		return popup.transform;
 	}
 
@@ -551,8 +581,7 @@ public static partial class Scenes
 			popup.images[i] = row.FindChild("image").GetComponent<LBImageFrame>();
 		}
 		popup.globalItem = Row(At(popup.transform, "Global", 0, -50));
-		Button(popup.transform, "ShareButton", popup.gameObject, "shareOnFacebook");
-		Button(popup.transform, "CloseButton", popup.gameObject, "close");
+		SideBySide(-125, Button(popup.transform, "ShareButton", popup.gameObject, "shareOnFacebook"), Button(popup.transform, "CloseButton", popup.gameObject, "close"));
 		return popup.transform;
 	}
 }

@@ -159,12 +159,12 @@ public static partial class Scenes
 		Button(hud.transform, "LeanLeft", null, null, ButtonController.AnchorPosition.LowerLeft).gameObject.AddComponent<LeanButton>().direction = LeanButton.LeanDirection.Left;
 		Button(hud.transform, "LeanRight", null, null, ButtonController.AnchorPosition.LowerRight).gameObject.AddComponent<LeanButton>().direction = LeanButton.LeanDirection.Right;
 		ButtonController jump = Button(hud.transform, "JumpButton", null, null, ButtonController.AnchorPosition.LowerRight, true);
-		jump.screenAnchorOffset = new Vector3(0, 40, 0);
+		jump.screenAnchorOffset = new Vector3(-50, 0, 0);
 		JumpButton jumpButton = jump.gameObject.AddComponent<JumpButton>();
 		jumpButton.buttonSprite = jump.sprite;
 		jumpButton.strokeSprite = jumpButton.iconSprite = jump.icon;
 		jumpButton.grayOutColor = new Color(0.5f, 0.5f, 0.5f, 1);
-		ButtonController pause = Button(hud.transform, "PauseButton", game.gameObject, "pauseGame");
+		ButtonController pause = Place(Button(hud.transform, "PauseButton", game.gameObject, "pauseGame"), 200, 130);
 		pause.gameObject.AddComponent<PauseButton>().buttonRenderer = pause.sprite.renderer;
 
 		StuntSettings stunts = Add<StuntSettings>(null, "StuntSettings");
@@ -188,8 +188,9 @@ public static partial class Scenes
 		combo.multiplierScaleSpring = combo.multiplierCaption.gameObject.AddComponent<Spring>();
 		combo.scoreScaleSpring = combo.scoreCaption.gameObject.AddComponent<Spring>();
 
-		// the menu: start screen, main menu with the leaderboard, and the shop
-		Menu menu = Add<Menu>(null, "Menu");
+		// the menu, which the camera carries: start screen, main menu with the leaderboard, and the shop; buttons that
+		// are up together are apart, out of the leaderboard's column in the middle
+		Menu menu = Add<Menu>(cameraObject.transform, "Menu");
 		menu.game = game;
 		menu.popupPrefab = Popup("Popup");
 		menu.exitPopupPrefab = Popup("ExitPopup");
@@ -197,13 +198,13 @@ public static partial class Scenes
 
 		GameObject startScreen = Add<StartScreen>(menu.transform, "StartScreen").gameObject;
 		Sprite(startScreen.transform, "Logo");
-		Button(startScreen.transform, "StartButton", cameraObject, "HideStart");
+		Place(Button(startScreen.transform, "StartButton", cameraObject, "HideStart"), 0, -100);
 
 		Transform mainMenu = Add<MenuPanel>(menu.transform, "MainMenu").transform;
-		Button(mainMenu, "PlayButton", menu.gameObject, "startGame");
-		Button(mainMenu, "ShopButton", cameraObject, "ShowShop");
-		Currency(mainMenu, "Coins", CurrencyView.CurrencyType.SoftCurrency);
-		Currency(mainMenu, "Acorns", CurrencyView.CurrencyType.HardCurrency);
+		Place(Button(mainMenu, "PlayButton", menu.gameObject, "startGame"), 150, -100);
+		Place(Button(mainMenu, "ShopButton", cameraObject, "ShowShop"), -150, -100);
+		Currency(mainMenu, "Coins", CurrencyView.CurrencyType.SoftCurrency, -190);
+		Currency(mainMenu, "Acorns", CurrencyView.CurrencyType.HardCurrency, -100);
 		HeartsView hearts = Add<HeartsView>(mainMenu, "Hearts");
 		hearts.heartCountText = Text(hearts.transform, "Count", "x0");
 		hearts.timeToNextHeartText = Text(hearts.transform, "Time");
@@ -212,22 +213,25 @@ public static partial class Scenes
 		xp.progressBar = Sprite(xp.transform, "Bar");
 		xp.icon = Sprite(xp.transform, "Icon");
 		SettingsButtonGroup settings = Add<SettingsButtonGroup>(mainMenu, "Settings");
+		settings.transform.localPosition = new Vector3(-200, 60, 0);
 		settings.invitePopup = InvitePopup();
 		settings.buttonIcon = Sprite(settings.transform, "SettingsIcon").transform;
-		Button(settings.transform, "SettingsButton", settings.gameObject, "Switch");
+		// the group slides its buttons out 10 apart: they are short enough to stay apart
+		Button(settings.transform, "SettingsButton", settings.gameObject, "Switch").GetComponent<BoxCollider>().size = new Vector3(40, 8, 1);
 		settings.buttons = new ButtonController[] { Button(settings.transform, "InfoButton", null, null, 0, true),
 			Button(settings.transform, "MusicButton", null, null, 0, true), Button(settings.transform, "SoundButton", null, null, 0, true),
 			Button(settings.transform, "InviteButton", settings.gameObject, "invite", 0, true) };
 		foreach (ButtonController b in settings.buttons)
 		{
 			b.gameObject.AddComponent<Spring>();
+			b.GetComponent<BoxCollider>().size = new Vector3(40, 8, 1);
 		}
 
 		Shop shop = Add<Shop>(menu.transform, "Shop");
 		shop.notEnoughCurrencyPopupPrefab = PurchaseCoinsPopup();
-		Button(shop.transform, "BackButton", cameraObject, "shopToMain");
+		Place(Button(shop.transform, "BackButton", cameraObject, "shopToMain"), -150, -100);
 		ShopTapjoyItem offers = Add<ShopTapjoyItem>(shop.transform, "Offers");
-		offers.button = Button(offers.transform, "OfferButton", null, null);
+		offers.button = Place(Button(offers.transform, "OfferButton", null, null), 150, -100);
 		ShopItemBar bar = Add<ShopItemBar>(shop.transform, "ItemBar");
 		bar.buyButtonColor = Color.green;
 		bar.equipButtonColor = new Color(1, 0.8f, 0, 1);
@@ -259,7 +263,7 @@ public static partial class Scenes
 		menuHandler.StartScreen = startScreen;
 
 		CrossPromoButton crossPromo = Add<CrossPromoButton>(null, "CrossPromo");
-		crossPromo.button = Button(crossPromo.transform, "CrossPromoButton", null, null);
+		crossPromo.button = Place(Button(crossPromo.transform, "CrossPromoButton", null, null), 200, -40);
 
 		// the debug console
 		DSys dSys = Add<DSys>(null, "DSys");
@@ -299,9 +303,10 @@ public static partial class Scenes
 		return anchor;
 	}
 
-	static void Currency(Transform parent, string name, CurrencyView.CurrencyType type)
+	static void Currency(Transform parent, string name, CurrencyView.CurrencyType type, float x)
 	{
 		CurrencyView view = Add<CurrencyView>(parent, name);
+		view.transform.localPosition = new Vector3(x, 130, 0);
 		view.currencyType = type;
 		view.text = Text(view.transform, "Amount", "0");
 		Button(view.transform, "AddButton", null, null);
@@ -360,6 +365,7 @@ public static partial class Scenes
 		item.buyButton = Button(item.transform, "BuyButton", shop, "PurchaseItem", 0, true);
 		item.buyButton.Parameters = (int)category + "," + id;
 		item.infoButton = Button(item.transform, "InfoButton", item.gameObject, "flip");
+		Foot(item.buyButton, item.infoButton);
 		if (category >= Shop.ItemCategoryNames.SoftCurrency)
 		{
 			Text(item.transform, "BioText");

@@ -94,7 +94,7 @@ public class DebugConsoleTests
 
 		Click(Button(objects, "cFolderUp"));
 		Assert.Equal(roots, Rows(objects).Length);
-		Assert.Contains("Menu", Rows(objects).Select(r => r.Text.text));
+		Assert.Contains("GameCamera", Rows(objects).Select(r => r.Text.text));
 
 		Click(Button(objects, "cRefresh"));
 		Drag(new Vector3(100, 100, 0), new Vector3(100, 600, 0));
@@ -195,7 +195,7 @@ public class DebugConsoleTests
 	static Vector3 Screen(DButton button)
 	{
 		BoxCollider box = button.GetComponent<BoxCollider>();
-		return TestWorld.ScreenPoint(DSys.Instance.camera, box.transform.TransformPoint(box.center));
+		return Program.ScreenPoint(DSys.Instance.camera, box.transform.TransformPoint(box.center));
 	}
 
 	// Unlocks with the code, then clicks the main view's button with that handler.

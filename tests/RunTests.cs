@@ -403,7 +403,7 @@ public static class Run
 
 	public static void Press(ButtonController button, int frames)
 	{
-		Vector3 screen = TestWorld.ScreenPoint(Camera.main, button.boundingBox.center);
+		Vector3 screen = Program.ScreenPoint(Camera.main, button.boundingBox.center);
 		Input.SetMouse(screen, true);
 		TestWorld.Step(frames);
 		Input.SetMouse(screen, false);

@@ -46,7 +46,7 @@ public class ShopTests
 		Transform first = box.items[0].transform;
 		Assert.Equal(0f, first.localPosition.x, 1);
 		// a swipe to the left over the cards, at a device's frame rate: the menu's frame time is taken from the clock
-		float y = TestWorld.ScreenPoint(Camera.main, first.position).y;
+		float y = Program.ScreenPoint(Camera.main, first.position).y;
 		for (int px = 800; px >= 200; px -= 100)
 		{
 			Input.SetMouse(new Vector3(px, y, 0), true);

@@ -91,14 +91,6 @@ public static class TestWorld
 		Step(1);
 	}
 
-	// The screen pixel that an orthographic camera shows the world point at.
-	public static Vector3 ScreenPoint(Camera camera, Vector3 world)
-	{
-		Vector3 offset = world - camera.transform.position;
-		float pixels = Screen.height / (2 * camera.orthographicSize);
-		return new Vector3(offset.x * pixels + Screen.width * 0.5f, offset.y * pixels + Screen.height * 0.5f, 0);
-	}
-
 	// A press on a button that carries no command (its work is in its click handler), as the button does on release.
 	public static void Press(ButtonController button)
 	{
