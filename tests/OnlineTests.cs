@@ -299,25 +299,66 @@ public class OnlineTests
 		Assert.Null(GameObject.Find("InvitePopup(Clone)"));
 	}
 
+	// the rows once none shows the loading cell any more
+	static LBListItem[] PicturedRows()
+	{
+		LBListItem[] rows = Leaderboard.instance.GetComponentsInChildren<LBListItem>().Where(i => i.scoreText).ToArray();
+		Assert.True(TestWorld.StepUntil(() => rows.All(r => Cell(r) != 1), 300));
+		return rows;
+	}
+
+	// the atlas cell that the row's picture shows
+	static int Cell(LBListItem row)
+	{
+		LBImageAtlas atlas = Leaderboard.instance.atlas;
+		return Enumerable.Range(0, 25).Single(i => row.image.GetComponent<MeshFilter>().mesh.uv[3].Equals(new Vector2(atlas.GetUV(i).x, atlas.GetUV(i).y)));
+	}
+
+	static void AssertShowsItsPicture(LBListItem row)
+	{
+		LBImageAtlas atlas = Leaderboard.instance.atlas;
+		Rect uv = atlas.GetUV(Cell(row));
+		Color[] shown = ((Texture2D)atlas.material.mainTexture).GetPixels((int)Math.Round(uv.x * 256), (int)Math.Round(uv.y * 256), 50, 50, 0);
+		Assert.Equal(PictureServer.Picture(row.image.id.id).GetPixels(), shown);
+	}
+
 	[Fact]
 	public void J31_RowsShowTheirPicturesFromTheAtlasOrTheDefault()
 	{
 		TestWorld.NewDataFolder();
 		StartWithFriends(4200, 1500, PictureServer.Start("100001", "100002"));
-		LBImageAtlas atlas = Leaderboard.instance.atlas;
-		LBListItem[] rows = Leaderboard.instance.GetComponentsInChildren<LBListItem>().Where(i => i.scoreText).ToArray();
-		Func<LBListItem, int> cell = row => Enumerable.Range(0, 25).Single(i => row.image.GetComponent<MeshFilter>().mesh.uv[3].Equals(new Vector2(atlas.GetUV(i).x, atlas.GetUV(i).y)));
-		Assert.True(TestWorld.StepUntil(() => rows.All(r => cell(r) != 1), 300));
+		LBListItem[] rows = PicturedRows();
 
 		// Ann and the player have their pictures, each in its own cell; Ben has none and keeps the default
 		Assert.Equal(new[] { "100002", "100003", "100001" }, rows.Select(r => r.image.id.id));
-		Assert.Equal(0, cell(rows[1]));
-		Assert.NotEqual(cell(rows[0]), cell(rows[2]));
-		foreach (LBListItem row in new[] { rows[0], rows[2] })
+		Assert.Equal(0, Cell(rows[1]));
+		Assert.NotEqual(Cell(rows[0]), Cell(rows[2]));
+		AssertShowsItsPicture(rows[0]);
+		AssertShowsItsPicture(rows[2]);
+	}
+
+	// the atlas has 21 cells for pictures: those shown keep their cells, and the two pictures beyond get the default
+	[Fact]
+	public void J31_AFullAtlasKeepsThePicturesShown()
+	{
+		TestWorld.NewDataFolder();
+		GameServer server = GameServer.Start();
+		string[] ids = Enumerable.Range(0, 23).Select(i => (i == 0 ? 100001 : 200000 + i).ToString()).ToArray();
+		for (int i = 1; i < ids.Length; i++)
 		{
-			Rect uv = atlas.GetUV(cell(row));
-			Color[] shown = ((Texture2D)atlas.material.mainTexture).GetPixels((int)Math.Round(uv.x * 256), (int)Math.Round(uv.y * 256), 50, 50, 0);
-			Assert.Equal(PictureServer.Picture(row.image.id.id).GetPixels(), shown);
+			NativePlugin.Friends.Add(ids[i] + ";Friend" + i);
+			server.Accounts[i] = new GameServer.Account { Id = i, FacebookId = ids[i], Best = 100 * i, Seed = i };
+		}
+		TestWorld.StartSandbox("100001;Player", server, PictureServer.Start(ids));
+		// the player, the 22 friends and the invite row
+		Assert.True(TestWorld.StepUntil(() => Leaderboard.instance.list.Count == 24, 300));
+		LBListItem[] rows = PicturedRows();
+
+		Assert.Equal(23, rows.Length);
+		Assert.Equal(2, rows.Count(r => Cell(r) == 0));
+		foreach (LBListItem row in rows.Where(r => Cell(r) != 0))
+		{
+			AssertShowsItsPicture(row);
 		}
 	}
 

@@ -14,15 +14,17 @@ public class ProfileTests
 		pref.SetLong("TournamentStart", 638000000000000000L);
 		pref.SetByte("TournamentType", 3);
 		pref.SetString("FacebookId", "1001");
+		pref.SetString("Friends", new string('x', 300));
 		pref.SetBool("GameCenterActive", true);
 		pref.Save();
 
 		Preference loaded = new Preference(path);
 		Assert.True(loaded.IsValid);
-		Assert.Equal(4, loaded.Count);
+		Assert.Equal(5, loaded.Count);
 		Assert.Equal(638000000000000000L, loaded.GetLong("TournamentStart", 0));
 		Assert.Equal(3, loaded.GetByte("TournamentType", 0));
 		Assert.Equal("1001", loaded.GetString("FacebookId", ""));
+		Assert.Equal(new string('x', 300), loaded.GetString("Friends", ""));
 		Assert.True(loaded.GetBool("GameCenterActive", false));
 		Assert.Equal("PR01", new string(new BinaryReader(File.OpenRead(path)).ReadChars(4)));
 	}

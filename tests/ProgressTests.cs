@@ -51,6 +51,26 @@ public class ProgressTests
 		Assert.Equal(next == (int)AppInfo.GoalType.BackFlipCount ? 1 : 0, PlayerPrefs.GetInt("goals_current_active_0"));
 	}
 
+	// goals completed in one run each pay their XP, also after an earlier one has levelled up
+	[Fact]
+	public void GoalsCompletedTogetherEachPayTheirXP()
+	{
+		SavedPlayer();
+		PlayerPrefs.SetInt("player_XP", 4);
+		StartRun();
+
+		TestWorld.Step(30);
+		Run.Fly(360, 30);
+		Run.Fly(-360, 30);
+		Game.CurrentGame.runTimer = Game.CurrentGame.runTime;
+		Assert.True(TestWorld.StepUntil(() => GameObject.Find("CrashedPopup(Clone)") != null, 1500));
+		TestWorld.Step(1);
+		TestWorld.Tap("Game", "showMenu");
+
+		Assert.Equal(1, PlayerPrefs.GetInt("player_Level"));
+		Assert.Equal(1, PlayerPrefs.GetInt("player_XP"));
+	}
+
 	[Fact]
 	public void LevelUpShowsThePopupGrantsAcornsAndIsSaved()
 	{

@@ -14,6 +14,10 @@ public class RunTests
 		TestWorld.NewDataFolder();
 		PlayerPrefs.SetInt("goals_biggestComboScore", 900);
 		TestWorld.StartSandbox();
+		// the cross promotion shows from the run that brings the plays to its threshold
+		Renderer[] crossPromo = GameObject.Find("CrossPromo").GetComponentsInChildren<Renderer>();
+		Assert.NotEmpty(crossPromo);
+		Assert.DoesNotContain(crossPromo, r => r.enabled);
 		TestWorld.Tap("GameCamera", "HideStart");
 		TestWorld.Tap("Menu", "startGame");
 
@@ -25,6 +29,7 @@ public class RunTests
 		TestWorld.Tap("TutorialManager", "HideTutorialInGameplay");
 
 		Assert.Equal(GameState.Playing, Game.CurrentGame.gameState);
+		Assert.All(crossPromo, r => Assert.True(r.enabled));
 		Assert.False(Run.Shows("HideTutorialInGameplay"));
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Equal("not", PlayerPrefs.GetString("FIRST_RUN_EVER"));
@@ -79,6 +84,10 @@ public class RunTests
 		Assert.Equal(2, kart.tailFlaps);
 		TestWorld.Step(30);
 		Assert.Equal(3, kart.tailFlaps);
+
+		// a finger held on the button flaps once, when the press begins
+		Run.Press("JumpButton", 5);
+		Assert.Equal(2, kart.tailFlaps);
 	}
 
 	[Fact]

@@ -260,9 +260,6 @@ public class ButtonController : UIComponent {
                         wp.z = boundingBox.center.z;
                         if (boundingBox.Contains(wp))
                         {
-                            if (OnPressStarted != null)
-                                OnPressStarted(this);
-
                             touchID = touch.ID;
                             State = ButtonState.Pressed;
 

@@ -16,7 +16,7 @@ public class CoinGroup : MonoBehaviour
 
   private void Update()
   {
-    if (coinPositions[0] != null)
+    if (coinPositions.Length > 0 && coinPositions[0] != null)
     {
       height = coinPositions[0].coins.Length;
     }

@@ -130,7 +130,7 @@ public class CrashedPopup : MonoBehaviour {
         {
             if (completed[i] != null && completed[i].index > -1)
             {
-                showLevelUpPopup = showLevelUpPopup || PlayerData.AddXP(completed[i].xpValue);
+                showLevelUpPopup |= PlayerData.AddXP(completed[i].xpValue);
                 
                 b = true;
                 GoalGoldReward instance = ((Transform)Instantiate(goalGoldPrefab)).GetComponent<GoalGoldReward>();

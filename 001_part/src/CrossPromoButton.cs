@@ -46,16 +46,16 @@ public class CrossPromoButton : MonoBehaviour {
 
                 foreach (Renderer g in GetComponentsInChildren<Renderer>())
                 {
-                    g.enabled = false;
+                    g.enabled = true;
                 }
             }
             else
             {
-                if (button.State == ButtonController.ButtonState.Enabled)
+                if (!isEnabled)
                 {
                     foreach (Renderer g in GetComponentsInChildren<Renderer>())
                     {
-                        g.enabled = true;
+                        g.enabled = false;
                     }
                 }
             }

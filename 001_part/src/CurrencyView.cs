@@ -13,7 +13,8 @@ public class CurrencyView : MonoBehaviour
 	
 	float scaleFriction = 0.8f;
 	
-	float scaleVelocity;
+	float scaleVelocity_sc;
+	float scaleVelocity_hc;
 	float baseScale;
 	
 	static float currentScale_sc;
@@ -57,14 +58,20 @@ public class CurrencyView : MonoBehaviour
 		}
 		
 		var displacement = baseScale - currentScale_sc;
-		scaleVelocity += displacement;
-    	currentScale_sc += scaleVelocity * Mathf.Max(Menu.DeltaTime, Time.deltaTime);
-    	scaleVelocity *= scaleFriction;
+		scaleVelocity_sc += displacement;
+    	currentScale_sc += scaleVelocity_sc * Mathf.Max(Menu.DeltaTime, Time.deltaTime);
+    	scaleVelocity_sc *= scaleFriction;
 		
 		displacement = baseScale - currentScale_hc;
-		scaleVelocity += displacement;
-    	currentScale_hc += scaleVelocity * Mathf.Max(Menu.DeltaTime, Time.deltaTime);
-    	scaleVelocity *= scaleFriction;
+		scaleVelocity_hc += displacement;
+    	currentScale_hc += scaleVelocity_hc * Mathf.Max(Menu.DeltaTime, Time.deltaTime);
+    	scaleVelocity_hc *= scaleFriction;
+	}
+	
+	void OnDestroy ()
+	{
+		PlayerData.onSCAdded -= onIncrease;
+		PlayerData.onHCAdded -= onIncrease;
 	}
 	
 	void onIncrease()

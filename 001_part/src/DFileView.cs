@@ -156,9 +156,10 @@ public class DFileView : DViewController
             File.Delete(item.tagString);
             FillList();
         }
-        catch
+        catch (System.Exception e)
         {
-
+            DLog.LogE("Delete failed: " + e.Message);
+            FillList();
         }
     }
 

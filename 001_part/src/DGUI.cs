@@ -45,7 +45,9 @@ public class DGUI
         DButton button = obj.AddComponent<DButton>();
         button.X = rect.x;
         button.Y = rect.y;
-        button.Back.size = new Vector2(rect.width, rect.height);
+        button.Width = rect.width;
+        button.Height = rect.height;
+        button.Text.text = title;
 
         return button;
     }
@@ -56,6 +58,9 @@ public class DGUI
         obj.transform.localPosition = new Vector3(0, 0, -1);
 
         DLabel Label = obj.AddComponent<DLabel>();
+        Label.X = point.x;
+        Label.Y = point.y;
+        obj.AddComponent<DText>().text = text;
 
         return Label;
     }

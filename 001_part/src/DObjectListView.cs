@@ -205,9 +205,10 @@ public class DObjectListView : DViewController
             Object.DestroyImmediate(((Transform)item.tagObject).gameObject);
             FillList();
         }
-        catch
+        catch (System.Exception e)
         {
-
+            DLog.LogE("Delete failed: " + e.Message);
+            FillList();
         }
     }
 

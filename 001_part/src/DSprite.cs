@@ -176,7 +176,7 @@ public class DSprite : MonoBehaviour {
 	public void SetColor(Color color_) {
 		color = color_;
 		MeshFilter mf = GetComponent<MeshFilter>();
-		Mesh mesh = mf.sharedMesh;
+		Mesh mesh = mf.mesh;
 		Color[] colors = mesh.colors;
 		for (int i = 0; i < colors.Length; ++i) {
 			colors[i] = color;
@@ -198,7 +198,7 @@ public class DSprite : MonoBehaviour {
 			renderer.material = DSys.Instance.Material;
 		}
 
-		Mesh mesh = mf.sharedMesh;
+		Mesh mesh = mf.mesh;
 		if (mesh == null || DSys.EditMode) {
 			mesh = new Mesh ();
 			mf.mesh = mesh;

@@ -20,7 +20,7 @@ public class FaceController : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		deathFrameRandom = Random.Range(0, 1);
+		deathFrameRandom = Random.Range(0, 2);
 		
 		sprite = GetComponentInChildren<Quad>();
 		head = GetComponent<Head>();

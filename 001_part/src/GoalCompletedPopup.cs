@@ -12,6 +12,8 @@ public class GoalCompletedPopup : MonoBehaviour
 	
 	public static GoalCompletedPopup TryGetFree()
 	{
+		while(pool.Count > 0 && pool.Peek() == null)
+			pool.Dequeue();
 		if(pool.Count == 0)
 			return null;
 		return pool.Dequeue();

@@ -48,6 +48,11 @@ public class HudController : MonoBehaviour
 
         coinRenderer = coinCounterCaption.GetComponentInChildren<tk2dSprite>().renderer;
     }
+
+    void OnDestroy()
+    {
+        Leaderboard.RankUpPopupClosed -= showCrashedPopup;
+    }
     public float scoreCaptionScale = 0.05f;
     public float scoreCaptionHighlightScale = 0.06f;
     public Color scoreAddedColor = Color.green;

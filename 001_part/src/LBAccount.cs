@@ -21,6 +21,11 @@ public class LBAccount
     bool waitingFacebook;
     bool waitingGameCenter;
     bool waitingServer;
+    /// <summary>
+    /// Set when a sign-in finishes while the server request is outstanding, so the login is sent
+    /// again once the reply is handled.
+    /// </summary>
+    bool loginAgain;
 
     enum LoginResult
     {
@@ -203,7 +208,7 @@ public class LBAccount
                     facebookId2 = tmp2;
                     tmp2 = gameCenterId;
                     gameCenterId = gameCenterId2;
-                    gameCenterId2 = gameCenterId;
+                    gameCenterId2 = tmp2;
                 }
                 ServerConnection sc = new ServerConnection();
                 Leaderboard.SetMessageGameBytes(sc);
@@ -318,10 +323,14 @@ public class LBAccount
     void serverLogin ()
     {
         // Returns while another sign-in or a server request is pending. The last callback to
-        // finish performs the login.
+        // finish performs the login; one that finishes during the server request is sent after it.
         if (Waiting)
         {
             Logger.Log("Waiting...");
+            if (waitingServer)
+            {
+                loginAgain = true;
+            }
             return;
         }
         // Cleared before the request, so a failed or rejected login leaves the player offline when
@@ -411,6 +420,11 @@ public class LBAccount
         // Cleared only after the reply is handled, so Waiting is still true while checkState and
         // LoginStatusChanged run inside this call.
         waitingServer = false;
+        if (loginAgain)
+        {
+            loginAgain = false;
+            serverLogin();
+        }
     }
 
     void checkState ()

@@ -93,6 +93,7 @@ public class LBImageAtlas : MonoBehaviour
         {
             return;
         }
+        init = true;
         setTexture();
         GameCenterManager.ProfileImageLoaded += gameCenterProfileImageLoaded;
     }
@@ -165,6 +166,7 @@ public class LBImageAtlas : MonoBehaviour
             if (Id.Equals(textureImages[i].id, id))
             {
                 request.image = textureImages[i];
+                request.image.usedBy++;
                 handler(request.image.index, request.image.id);
                 return false;
             }
@@ -285,6 +287,7 @@ public class LBImageAtlas : MonoBehaviour
                 Logger.Log("Invalid image size (" + texture.width + "," + texture.height + ")");
                 image.index = 0;
             }
+            Destroy(texture);
         }
         else
         {
@@ -292,6 +295,7 @@ public class LBImageAtlas : MonoBehaviour
             image.index = 0;
         }
         // Clearing www lets this LBImage stay in textureImages without holding on to the download.
+        image.www.Dispose();
         image.www = null;
 
         LBImage master = null;
@@ -313,6 +317,10 @@ public class LBImageAtlas : MonoBehaviour
                 images[i].image = master;
                 if (images[i].ImageLoaded != null)
                 {
+                    if (master != null)
+                    {
+                        master.usedBy += images[i].ImageLoaded.GetInvocationList().Length;
+                    }
                     images[i].ImageLoaded(image.index, image.id);
                     images[i].ImageLoaded = null;
                 }

@@ -112,6 +112,7 @@ public class LBImageFrame : MonoBehaviour
     public void LoadFacebookProfilePicture (string fbId)
     {
         Init();
+        Leaderboard.instance.atlas.RemoveFromRequest(id, imageLoaded);
         id = new Id(Id.Type.FACEBOOK, fbId);
         SetUV(Leaderboard.instance.atlas.GetLoadingUV());
         Leaderboard.instance.atlas.GetImage(id, imageLoaded);

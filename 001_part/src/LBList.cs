@@ -87,6 +87,11 @@ public class LBList : MonoBehaviour
     {
         LBAnchor.Layout += Layout;
     }
+
+    void OnDestroy ()
+    {
+        LBAnchor.Layout -= Layout;
+    }
 	
 	void Update ()
     {

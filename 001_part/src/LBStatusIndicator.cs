@@ -42,6 +42,10 @@ public class LBStatusIndicator : MonoBehaviour
 		Init();
 	}
 	
+	void OnDestroy(){
+		LBAnchor.Layout -= Layout;
+	}
+	
 	void Update(){
 		renderer.enabled = indicatorVisible && Leaderboard.IsVisible;
 		

@@ -34,6 +34,7 @@ public class Menu : MonoBehaviour {
 		
 		DeltaTime = 0;
 		UpTime = 0;
+		currentTime = DateTime.Now;
 		
 		OnHide += onHide;
 		OnShow += onShow;
@@ -93,7 +94,7 @@ public class Menu : MonoBehaviour {
 		}
 		
 		
-		DeltaTime = (float)(DateTime.Now - currentTime).Milliseconds / 1000;
+		DeltaTime = (float)(DateTime.Now - currentTime).TotalMilliseconds / 1000;
 		currentTime = DateTime.Now;
 		UpTime += DeltaTime;
 		

@@ -22,7 +22,7 @@ public class MenuHandler : MonoBehaviour {
 		targetVolume = 0;
 	}
 	void UpdateMenuMusic() {
-		menuMusic.volume = Mathf.Lerp(menuMusic.volume, PlayerData.current.MusicEnabled?targetVolume:0, 0.125f);
+		menuMusic.volume = Mathf.Lerp(menuMusic.volume, (PlayerData.current && PlayerData.current.MusicEnabled)?targetVolume:0, 0.125f);
 		if (targetVolume == 0 && menuMusic.volume < 0.05f && menuMusic.isPlaying) {
 			menuMusic.Stop();
 		}

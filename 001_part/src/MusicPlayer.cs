@@ -83,6 +83,7 @@ public class MusicPlayer : MonoBehaviour {
 	public void StartPlaying()
 	{
 		playTime = 0;
+		endIsPlayed = false;
 		for (int i=0; i<audioSources.Length; i++) audioSources[i].Stop();
 		state = MusicPlayerState.Intro;
 		audioSources[0].volume = 1f* masterVolume;

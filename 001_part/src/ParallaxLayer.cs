@@ -41,7 +41,7 @@ public class ParallaxLayer : MonoBehaviour
 		
 		if(scrollVertically)
 		{
-			quad.textureRect.y = Mathf.Clamp(transform.position.y * horizontalScrollSpeed, 0, 1024 - quad.textureRect.height);
+			quad.textureRect.y = Mathf.Clamp(transform.position.y * verticalScrollSpeed, 0, 1024 - quad.textureRect.height);
 		}
 		
 		transform.position = Camera.main.transform.position + new Vector3(offset.x, offset.y - yOffset, (depth+2)*10);

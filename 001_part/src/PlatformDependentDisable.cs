@@ -6,7 +6,7 @@ public class PlatformDependentDisable : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		if (hideInAndroid) {
+		if ((hideInAndroid && Application.platform == RuntimePlatform.Android) || (hideInIphone && Application.platform == RuntimePlatform.IPhonePlayer)) {
 			gameObject.SetActiveRecursively(false);
 		}
 	}

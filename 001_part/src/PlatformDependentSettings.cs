@@ -32,9 +32,10 @@ private void Start ()
 	if (Application.platform == RuntimePlatform.Android)
 	{
 		int device = SystemInfo.systemMemorySize < 256 ? 0 : SystemInfo.systemMemorySize > 1024 ? 2 : 1;
+		androidDeviceID = device;
 		
-		resolutionOverride.targetFrameRate = iosTargetFrameRates[device];
-		Physics.solverIterationCount = iosSolverIterationCounts[device];
+		resolutionOverride.targetFrameRate = androidTargetFrameRates[device];
+		Physics.solverIterationCount = androidSolverIterationCounts[device];
 	}
 }
 

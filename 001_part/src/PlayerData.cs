@@ -163,12 +163,12 @@ public class PlayerData : MonoBehaviour {
         {
             current = this;
 
-			LoadLocalHCChanges();
-
             if (this.clearSavedData)
             {
             PlayerPrefs.DeleteAll();
             }
+
+			LoadLocalHCChanges();
 			
 			if(PlayerPrefs.HasKey("settings_music"))
 				MusicEnabled = PlayerPrefs.GetInt("settings_music") > 0;

@@ -101,8 +101,7 @@ Bool
             w.Write((byte)type);
             switch (type) {
 case Type.Str:
-    w.Write((byte)((string)value).Length);
-    w.Write(((string)value).ToCharArray());
+    w.Write((string)value);
     break;
 case Type.Byte:
     w.Write((byte)value);
@@ -129,11 +128,9 @@ case Type.Bool:
         }
         public void Read(BinaryReader r) {
             type = (Type)r.ReadByte();
-            byte len = 0;
 switch (type) {
 case Type.Str:
-    len = r.ReadByte();
-    value = new string(r.ReadChars(len));
+    value = r.ReadString();
     break;
 case Type.Byte:
     value = r.ReadByte();
@@ -174,6 +171,7 @@ case Type.Bool:
         if (!Exists) return;
         Clear();
         BinaryReader r = new BinaryReader(File.Open(path, FileMode.Open));
+        try {
         string format = new string(r.ReadChars(4));
         
 if (format.Equals("PR01")) {
@@ -190,13 +188,15 @@ if (format.Equals("PR01")) {
     isValid = true;
     changed = false;
 }
+        } finally {
         r.Close();
+        }
     }
     
     public void Save() {
         if (!changed) return;
-        changed = false;
         BinaryWriter w = new BinaryWriter(File.Open(path, FileMode.Create));
+        try {
         w.Write("PR01".ToCharArray());
         w.Write(Count);
         
@@ -208,7 +208,10 @@ if (format.Equals("PR01")) {
             values[i].Write(w);
         }
         
+        } finally {
         w.Close();
+        }
+        changed = false;
     }
     
     public void Clear() {

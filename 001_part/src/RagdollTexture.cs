@@ -34,6 +34,7 @@ public class RagdollTexture : MonoBehaviour
 	{
 		int mip = 0;
 		Color[] pixels;
+		textureSizeMultiplier = currentTextureMap.width / textureSize;
 		
 		pixels = textureMaps[headIndex].GetPixels((int)headFrame.x*textureSizeMultiplier, (int)headFrame.y*textureSizeMultiplier, (int)headFrame.width*textureSizeMultiplier, (int)headFrame.height*textureSizeMultiplier, mip);
 		currentTextureMap.SetPixels((int)headFrame.x*textureSizeMultiplier, (int)headFrame.y*textureSizeMultiplier, (int)headFrame.width*textureSizeMultiplier, (int)headFrame.height*textureSizeMultiplier, pixels, mip);

@@ -50,9 +50,9 @@ public class RevivalPowerup : PowerupBase {
                         c.Emit(40);
                         c.transform.parent = null;
                         Destroy(c.gameObject, 30);
-                        Game.CurrentGame.runTimer -= extraTime;
                     }
                 }
+                Game.CurrentGame.runTimer -= extraTime;
             }
         }
     }

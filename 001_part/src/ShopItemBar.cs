@@ -129,7 +129,7 @@ public class ShopItemBar : MonoBehaviour {
             }
             numSkipped++;
         }
-        Debug.Log("Not big enough bundle found. returning bundle # " + (maxID+4) + ", worth of " + box.items[maxID + 4].GetComponent<ShopItem>().currencyAmount);
+        Debug.Log("Not big enough bundle found. returning bundle # " + (maxID+3) + ", worth of " + box.items[maxID + 3].GetComponent<ShopItem>().currencyAmount);
         return box.items[maxID + 3].GetComponent<ShopItem>();
     }
 

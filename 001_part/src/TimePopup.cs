@@ -20,7 +20,7 @@ public class TimePopup : MonoBehaviour
 	
 	void Update () 
 	{
-		timer -= 0.016f;
+		timer -= Menu.DeltaTime;
 		
 		float percentageFilled = Mathf.Clamp(timer / drainTime, 0f, 1f);
 		oilSprite.Height = percentageFilled*oilSpriteHeight;

@@ -13,10 +13,10 @@ public class TimePowerup : PowerupBase {
 		    Game.CurrentGame.runTimer -= instance.extraTimeOnFlip;
 		    foreach (ParticleSystem p in instance.GetComponentsInChildren<ParticleSystem>()) {
 		        p.Emit(10);
-		        if (PlayerData.current.SfxEnabled)
-		        {
-		            instance.playSound();
-		        }
+		    }
+		    if (PlayerData.current.SfxEnabled)
+		    {
+		        instance.playSound();
 		    }
 		}
 	}

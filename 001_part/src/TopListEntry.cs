@@ -21,6 +21,10 @@ public class TopListEntry : MonoBehaviour {
         Menu.OnShow += updateContent;
 	}
 
+    void OnDestroy() {
+        Menu.OnShow -= updateContent;
+    }
+
     void updateContent() {
         if (Game.CurrentGame.gameState == GameState.Starting) {
             index = listItem.listIndex;

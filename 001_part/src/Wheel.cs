@@ -126,7 +126,7 @@ public class Wheel : MonoBehaviour
     else if (!isDetached)
       sprite.position = wheelCollider.transform.position - (wheelCollider.transform.up * wheelCollider.radius);
 
-    if (!isDetached)
+    if (!fT && !isDetached)
       sprite.position = wheelCollider.transform.position - (wheelCollider.transform.up * wheelCollider.suspensionDistance);
     
     if (fT)

@@ -36,12 +36,13 @@ public class TwitterManager : UnityPlugin
 
     public static void Tweet(string msg, string link = null)
     {
-        // Parameters are key;value pairs, for example "message;Hi;link;u" when a link is given.
-        string twString = "message;" + msg + string.Empty;
+        // Parameters are key;value pairs, for example "message;Hi;link;u" when a link is given. A ';'
+        // in the message becomes ',' and one in the link its URL escape, so no value splits a pair.
+        string twString = "message;" + msg.Replace(';', ',') + string.Empty;
 
         if (link != null)
         {
-            twString += ";link;" + link;
+            twString += ";link;" + link.Replace(";", "%3B");
             // The leading space only separates the link from the message in the popup text.
             link = " " + link;
         }
