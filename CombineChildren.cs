@@ -68,7 +68,7 @@ public class CombineChildren : UnityEngine.MonoBehaviour {
 				var filter = (UnityEngine.MeshFilter)GetComponent(typeof(UnityEngine.MeshFilter));									
 				filter.mesh = MeshCombineUtility.Combine(instances, generateTriangleStrips);
 				GetComponent<UnityEngine.Renderer>().material = (UnityEngine.Material)de.Key;
-				((UnityEngine.Renderer)GetComponent<UnityEngine.Renderer>()).enabled = true;
+				GetComponent<UnityEngine.Renderer>().enabled = true;
 			}
 			else {
 				// The child gets an identity local transform, because the instance transforms

@@ -150,15 +150,15 @@ public class FacebookManager : UnityPlugin
 
 	public static void Post(string link, string linkName, string picture, string to)
 	{
-		string arg = string.Empty;
+		string param = string.Empty;
 		// Builds key;value pairs. For example, link "L", name "N", no picture and to "7" give
 		// "link;L;name;N;caption; ;description; ;to;7".
-		arg = ((picture == null) ? ("link;" + link + ";name;" + linkName + ";caption; ;description; ") : ("link;" + link + ";name;" + linkName + ";picture;" + picture + ";caption; ;description; "));
+		param = ((picture == null) ? ("link;" + link + ";name;" + linkName + ";caption; ;description; ") : ("link;" + link + ";name;" + linkName + ";picture;" + picture + ";caption; ;description; "));
 		if (to != null)
 		{
-			arg = arg + ";to;" + to;
+			param = param + ";to;" + to;
 		}
-		Post(arg);
+		Post(param);
 	}
 
 	public static void Post(string param)
@@ -215,16 +215,16 @@ public class FacebookManager : UnityPlugin
 	{
 		PluginManager.Log("facebook_SendRequestResult:" + result);
 		string[] array = result.Split(';');
-		string obj = null;
+		string requestId = null;
 		// Only a single non-empty field counts as a result: "99" gives "99", while "" or "a;b"
 		// give null.
 		if (array.Length == 1 && array[0] != string.Empty)
 		{
-			obj = array[0];
+			requestId = array[0];
 		}
 		if (SendRequestResult != null)
 		{
-			SendRequestResult(obj);
+			SendRequestResult(requestId);
 		}
 	}
 
@@ -236,24 +236,24 @@ public class FacebookManager : UnityPlugin
 	private void facebook_CheckRequestsResult(string result)
 	{
 		PluginManager.Log("facebook_CheckRequestsResult:" + result);
-		List<string> obj = null;
+		List<string> requestIds = null;
 		// A null answer becomes a null list, an empty string becomes an empty list, and "a;b"
 		// becomes two ids.
 		if (result != null)
 		{
-			obj = new List<string>();
+			requestIds = new List<string>();
 			if (result != string.Empty)
 			{
 				string[] array = result.Split(';');
 				foreach (string item in array)
 				{
-					obj.Add(item);
+					requestIds.Add(item);
 				}
 			}
 		}
 		if (CheckRequestsResult != null)
 		{
-			CheckRequestsResult(obj);
+			CheckRequestsResult(requestIds);
 		}
 	}
 
@@ -268,22 +268,22 @@ public class FacebookManager : UnityPlugin
 		// Splits at the first semicolon only, so the JSON after the id may itself contain
 		// semicolons; "5;{...}" yields the id "5".
 		string[] array = result.Split(new char[1] { ';' }, 2);
-		string text = array[0];
-		string value = array[1];
+		string requestId = array[0];
+		string payload = array[1];
 		// A payload that starts with "error", in any letter case, is reported with null data
 		// instead of being parsed.
-		if (value.ToLower().StartsWith("error"))
+		if (payload.ToLower().StartsWith("error"))
 		{
 			if (LoadRequestDataResult != null)
 			{
-				LoadRequestDataResult(text, null);
+				LoadRequestDataResult(requestId, null);
 			}
 			return;
 		}
-		JsonData obj = JsonMapper.ToObject(value);
+		JsonData requestData = JsonMapper.ToObject(payload);
 		if (LoadRequestDataResult != null)
 		{
-			LoadRequestDataResult(text, obj);
+			LoadRequestDataResult(requestId, requestData);
 		}
 	}
 
@@ -296,18 +296,18 @@ public class FacebookManager : UnityPlugin
 	{
 		PluginManager.Log("facebook_DeleteRequestResult:" + result);
 		string[] array = result.Split(';');
-		string text = null;
-		bool arg = false;
+		string requestId = null;
+		bool deleted = false;
 		// Expects "id;flag": "42;1" reports true and "42;0" reports false. Any other number of
 		// fields reports a null id and false.
 		if (array.Length == 2 && array[0] != null)
 		{
-			text = array[0];
-			arg = array[1] == "1";
+			requestId = array[0];
+			deleted = array[1] == "1";
 		}
 		if (DeleteRequestResult != null)
 		{
-			DeleteRequestResult(text, arg);
+			DeleteRequestResult(requestId, deleted);
 		}
 	}
 
@@ -394,9 +394,9 @@ public class FacebookManager : UnityPlugin
 		string[] array = data.Split(';');
 		// Fields come as id/name pairs. Integer division drops an unpaired last field, so
 		// "1;A;2;B;3" gives two users and an empty string gives none.
-		int num = array.Length / 2;
+		int userCount = array.Length / 2;
 		List<FBUser> list = new List<FBUser>();
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < userCount; i++)
 		{
 			list.Add(new FBUser(array[i * 2], array[i * 2 + 1]));
 		}

@@ -27,9 +27,9 @@ public class IOSManager : UnityPlugin
 			msg = string.Empty;
 		
         string argString = string.Empty;
-		foreach (string arg in buttons)
+		foreach (string button in buttons)
 		{
-            argString += ";"+arg;
+            argString += ";"+button;
 		}
 		if (argString.Length > 0)
 			argString = argString.Substring(1);

@@ -46,7 +46,7 @@ public class RatingManager : UnityPlugin
     private bool disabled = false;
     private bool rated = false;
 
-    private String stateFile
+    private String stateFilePath
     {
         get
         {
@@ -119,11 +119,11 @@ public class RatingManager : UnityPlugin
 
     private void Load()
     {
-        if (File.Exists(stateFile))
+        if (File.Exists(stateFilePath))
         {
             // Line order is format version (skipped), disabled, rated, ratedVersion, timestamp,
             // eventsUntil, and it must match Save. A missing or malformed line makes Parse throw.
-            StreamReader sr = new StreamReader(stateFile);
+            StreamReader sr = new StreamReader(stateFilePath);
             sr.ReadLine();
             disabled = Boolean.Parse(sr.ReadLine());
             rated = Boolean.Parse(sr.ReadLine());
@@ -151,7 +151,7 @@ public class RatingManager : UnityPlugin
 
     private void Save()
     {
-        StreamWriter sw = new StreamWriter(stateFile);
+        StreamWriter sw = new StreamWriter(stateFilePath);
         sw.WriteLine("1.0");
         sw.WriteLine(disabled);
         sw.WriteLine(rated);

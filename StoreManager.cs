@@ -110,29 +110,29 @@ public class StoreManager : UnityPlugin
         }
         JsonData productdetails = JsonMapper.ToObject(products);
 
-        int i_count = productdetails.Count;
-        List<StoreKitProduct> ps = new List<StoreKitProduct>();
+        int count = productdetails.Count;
+        List<StoreKitProduct> productList = new List<StoreKitProduct>();
 
-        for (int i = 0; i < i_count; i++)
+        for (int i = 0; i < count; i++)
         {
             JsonData details = productdetails[i];
             string title = details["title"].ToString();
             // Cuts the title at its first '(' and trims it, so "Gems (Game)" becomes "Gems"; a '('
             // at index 0 leaves the title unchanged.
-            int x = title.IndexOf('(');
+            int parenIndex = title.IndexOf('(');
 
-            if (x > 0)
+            if (parenIndex > 0)
             {
-                title = title.Substring(0, x).Trim();
+                title = title.Substring(0, parenIndex).Trim();
             }
-            ps.Add(new StoreKitProduct());
-            ps[i].productIdentifier = details["productId"].ToString();
-            ps[i].title = title;
-            ps[i].description = details["description"].ToString();
-            ps[i].price = details["price"].ToString();
+            productList.Add(new StoreKitProduct());
+            productList[i].productIdentifier = details["productId"].ToString();
+            productList[i].title = title;
+            productList[i].description = details["description"].ToString();
+            productList[i].price = details["price"].ToString();
         }
 
-        productListReceived(ps);
+        productListReceived(productList);
     }
 
     void productListReceived(String dataString)
