@@ -78,13 +78,11 @@ public class AntiCheat
 	
 	public static byte SeedCheck(int seed)
 	{
-		byte check = (byte)(seed * 2 % 255);	
-		return check;
+		return (byte)(seed * 2 % 255);
 	}
     public static byte AccountCheck(long account)
 	{
-		byte check = (byte)(account  % 253);	
-		return check;
+		return (byte)(account  % 253);
 	}
 
 	

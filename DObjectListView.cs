@@ -109,7 +109,7 @@ public class DObjectListView : DViewController
         for (int i = 0; i < size; i++)
         {
             GameObject obj = new GameObject("Item");
-            DObjectListItem item = obj.AddComponent<DObjectListItem>() as DObjectListItem;
+            DObjectListItem item = obj.AddComponent<DObjectListItem>();
             item.Width = list.Width;
             item.Height = 20;
 
@@ -133,7 +133,7 @@ public class DObjectListView : DViewController
             obj.transform.parent = item.transform;
             obj.transform.localPosition = new Vector3(0, 0, -0.01f);
 
-            DButton deleteButton = item.deleteButton = obj.AddComponent<DButton>() as DButton;
+            DButton deleteButton = item.deleteButton = obj.AddComponent<DButton>();
             deleteButton.Height = item.Height * 0.5f;
             deleteButton.Width = deleteButton.Height;
             deleteButton.Center = new Vector2(0, item.Height * 0.5f);
@@ -152,7 +152,7 @@ public class DObjectListView : DViewController
             obj.transform.parent = item.transform;
             obj.transform.localPosition = new Vector3(0, 0, -0.01f);
 
-            DButton openSubButton = item.openSubButton = obj.AddComponent<DButton>() as DButton;
+            DButton openSubButton = item.openSubButton = obj.AddComponent<DButton>();
             openSubButton.Height = item.Height * 0.5f;
             openSubButton.Width = openSubButton.Height;
             openSubButton.Center = new Vector2(0, item.Height * 0.5f);
@@ -171,7 +171,7 @@ public class DObjectListView : DViewController
             obj.transform.parent = item.transform;
             obj.transform.localPosition = new Vector3(0, 0, -0.01f);
 
-            DButton openButton = item.openButton = obj.AddComponent<DButton>() as DButton;
+            DButton openButton = item.openButton = obj.AddComponent<DButton>();
             openButton.Height = item.Height * 0.5f;
             openButton.Width = openButton.Height;
             openButton.Center = new Vector2(0, item.Height * 0.5f);

@@ -21,8 +21,7 @@ public class DScreen
             {
                 System.Type type = System.Type.GetType("UnityEditor.GameView,UnityEditor");
                 MethodInfo getSizeOfMainGameView = type.GetMethod("GetSizeOfMainGameView", BindingFlags.NonPublic | BindingFlags.Static);
-                object res = getSizeOfMainGameView.Invoke(null, null);
-                Vector2 size = (Vector2)res;
+                Vector2 size = (Vector2)getSizeOfMainGameView.Invoke(null, null);
                 return size.x / size.y;
             }
             return (float)Screen.width / (float)Screen.height;

@@ -14,7 +14,7 @@ public class DViewController : MonoBehaviour
     void Start()
     {
         DGUI.currentView = this;
-        view = (DView)gameObject.AddComponent<DView>();
+        view = gameObject.AddComponent<DView>();
         CreateGUI();
         InitGUI();
 

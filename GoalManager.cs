@@ -457,7 +457,6 @@ public class GoalManager : MonoBehaviour
     }
     public static Goal RandomizeNextGoal()
     {
-        Goal goal;
         GoalType gt = GoalType.BackFlipCount;
         bool run = true;
         while (run)
@@ -508,8 +507,7 @@ public class GoalManager : MonoBehaviour
 
         typeIndex = Mathf.Clamp(typeIndex, 0, Instance.runTimeGoals[gt].Length - 1);
 
-        goal = Instance.runTimeGoals[gt][typeIndex];
-        return goal;
+        return Instance.runTimeGoals[gt][typeIndex];
     }
     public static void OnEveryplayReplayWatched()
     {

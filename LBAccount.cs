@@ -212,7 +212,7 @@ public class LBAccount
                 }
                 ServerConnection sc = new ServerConnection();
                 Leaderboard.SetMessageGameBytes(sc);
-                sc.Input.Write((byte)(int)Leaderboard.BaseMessageType.Merge);
+                sc.Input.Write((byte)Leaderboard.BaseMessageType.Merge);
                 sc.Input.Write(accountId);
                 sc.Input.Write(accountId2);
                 new Id(Id.Type.FACEBOOK, facebookId).write(sc.Input);
@@ -223,7 +223,7 @@ public class LBAccount
             {
                 ServerConnection sc = new ServerConnection();
                 Leaderboard.SetMessageGameBytes(sc);
-                sc.Input.Write((byte)(int)Leaderboard.BaseMessageType.Replace);
+                sc.Input.Write((byte)Leaderboard.BaseMessageType.Replace);
                 sc.Input.Write(accountId);
                 // One account whose stored id differs from the signed-in one. If its Game Center
                 // id matches, the Facebook id is the one in conflict, so the stored and current
@@ -231,13 +231,13 @@ public class LBAccount
                 // sent.
                 if (GameCenterManager.Id == gameCenterId)
                 {
-                    sc.Input.Write((byte)(int)Id.Type.FACEBOOK);
+                    sc.Input.Write((byte)Id.Type.FACEBOOK);
                     new Id(Id.Type.FACEBOOK, facebookId).write(sc.Input);
                     new Id(Id.Type.FACEBOOK, FacebookManager.localUser.id).write(sc.Input);
                 }
                 else
                 {
-                    sc.Input.Write((byte)(int)Id.Type.GAMECENTER);
+                    sc.Input.Write((byte)Id.Type.GAMECENTER);
                     new Id(Id.Type.GAMECENTER, gameCenterId).write(sc.Input);
                     new Id(Id.Type.GAMECENTER, GameCenterManager.Id).write(sc.Input);
                 }
@@ -348,7 +348,7 @@ public class LBAccount
         ServerConnection sc = new ServerConnection();
         Leaderboard.SetMessageGameBytes(sc);
         // The fields are written in this fixed order, and the server reads them in sequence.
-        sc.Input.Write((byte)(int)Leaderboard.BaseMessageType.Login);
+        sc.Input.Write((byte)Leaderboard.BaseMessageType.Login);
         sc.Input.Write((byte)0);
         new Id(Id.Type.FACEBOOK, newFacebookId).write(sc.Input);
         new Id(Id.Type.GAMECENTER, newGameCenterId).write(sc.Input);

@@ -115,11 +115,11 @@ public class LBFriendList
         }
         ServerConnection sc = new ServerConnection();
         Leaderboard.SetMessageGameBytes(sc);
-        sc.Input.Write((byte)(int)Leaderboard.BaseMessageType.GetAccounts);
+        sc.Input.Write((byte)Leaderboard.BaseMessageType.GetAccounts);
         // A short count is written, then the ids in list order. The reply refers back to them by
         // position.
         sc.Input.Write((byte)0);
-        sc.Input.Write((byte)(int)Id.Type.FACEBOOK);
+        sc.Input.Write((byte)Id.Type.FACEBOOK);
         sc.Input.Write((short)friendList.Count);
         for (int i = 0; i < friendList.Count; i++)
         {

@@ -76,7 +76,7 @@ public class PowerupSelectorItem : MonoBehaviour {
 	}
 	
 	private void flip(ButtonController sender) {
-		state = (ShopItemState) (state == ShopItemState.Default ? ShopItemState.Flipped : ShopItemState.Default);
+		state = state == ShopItemState.Default ? ShopItemState.Flipped : ShopItemState.Default;
 		targetScale = 0;
 	}
 	bool isUnlocked;

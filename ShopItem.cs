@@ -67,7 +67,7 @@ public class ShopItem : MonoBehaviour {
         if (itemID > -1) {
             priceCaption.text = price.ToString();
             priceCaption.Commit();
-            priceCaption.transform.localPosition = new Vector3(0, priceCaption.transform.localPosition.y, (float)-0.25f);
+            priceCaption.transform.localPosition = new Vector3(0, priceCaption.transform.localPosition.y, -0.25f);
         }
         
         buyButton.State = ButtonController.ButtonState.Enabled;
@@ -118,15 +118,15 @@ public class ShopItem : MonoBehaviour {
 
                         // -------------
                         // Position the text sprites based on current state.
-                        caption.transform.localPosition = new Vector3(caption.transform.localPosition.x, caption.transform.localPosition.y, (float)-0.25f * (int)shopItemState);
-                        priceCaption.transform.localPosition = new Vector3(0, priceCaption.transform.localPosition.y, (float)-0.25f * (int)shopItemState);
-                        headerPlank.transform.localPosition = new Vector3(headerPlank.transform.localPosition.x, headerPlank.transform.localPosition.y, (float)-0.15f * (int)shopItemState);
+                        caption.transform.localPosition = new Vector3(caption.transform.localPosition.x, caption.transform.localPosition.y, -0.25f * (int)shopItemState);
+                        priceCaption.transform.localPosition = new Vector3(0, priceCaption.transform.localPosition.y, -0.25f * (int)shopItemState);
+                        headerPlank.transform.localPosition = new Vector3(headerPlank.transform.localPosition.x, headerPlank.transform.localPosition.y, -0.15f * (int)shopItemState);
                         // sprites
-                        buyButton.transform.localPosition = new Vector3(19 * (int)shopItemState, -26f, (float)-0.25f * (int)shopItemState);
+                        buyButton.transform.localPosition = new Vector3(19 * (int)shopItemState, -26f, -0.25f * (int)shopItemState);
                         // These offsets are multiplied by the state's integer value, so a state
                         // whose value is 0 puts these children at x 0 and z 0.
-                        infoButton.transform.localPosition = new Vector3(23 * (int)shopItemState, 31f, (float)-0.25f * (int)shopItemState);
-                        currencyIcon.transform.localPosition = new Vector3(-22 * (int)shopItemState, -28f, (float)-0.25f * (int)shopItemState);
+                        infoButton.transform.localPosition = new Vector3(23 * (int)shopItemState, 31f, -0.25f * (int)shopItemState);
+                        currencyIcon.transform.localPosition = new Vector3(-22 * (int)shopItemState, -28f, -0.25f * (int)shopItemState);
 
                         infoButton.transform.localRotation = Quaternion.Euler(0, (shopItemState == ShopItemState.Default) ? 0 : 180, 0);
                         buyButton.transform.localRotation = Quaternion.Euler(0, (shopItemState == ShopItemState.Default) ? 0 : 180, 0);
