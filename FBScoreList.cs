@@ -30,7 +30,7 @@ public class FBScoreList
         Logger.Log("Requesting friends scores");
         ServerConnection connection = new ServerConnection(0f);
         Leaderboard.SetMessageGameBytes(connection);
-        connection.Input.Write((byte)12);
+        connection.Input.Write((byte)Leaderboard.BaseMessageType.GetFriendScores);
         connection.Input.Write((byte)0);    // No rewrite package
         connection.Input.Write((byte)0); // No location package
         // Id package

@@ -34,7 +34,7 @@ public class GCScoreList
         Logger.Log("Requesting global scores");
         ServerConnection connection = new ServerConnection(0f);
         Leaderboard.SetMessageGameBytes(connection);
-        connection.Input.Write((byte)13);
+        connection.Input.Write((byte)Leaderboard.BaseMessageType.GetGlobalScores);
         connection.Input.Write((byte)0);    // No rewrite package
         connection.Input.Write((byte)0); // No location package
         // Id package

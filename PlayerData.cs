@@ -36,7 +36,7 @@ public class PlayerData : MonoBehaviour {
 	private int spentHC, earnedHC;
 	private string spentSavePath = "player_hc_spent", 
 				   earnedSavePath = "player_hc_earned";
-	private static int currentSync = 0;
+	private static int currentSync = HC_OK;
 	
 	private bool isSyncronised;    
 	
@@ -271,47 +271,47 @@ public class PlayerData : MonoBehaviour {
 		current.earnedHC = PlayerPrefs.GetInt(current.earnedSavePath);
 		current.spentHC = PlayerPrefs.GetInt(current.spentSavePath);
 		Debug.Log("Local HC deltas loaded: Spent: "+current.spentHC+", earned: "+current.earnedHC);
-		currentSync = 0;
+		currentSync = HC_OK;
 	}
 	
 	public static void HandleSyncError()
 	{
 		switch(currentSync)
 		{
-			case 1: currentSync = 2; break;
-			case 2: currentSync = 0; break;
+			case HC_SPENT: currentSync = HC_EARNED; break;
+			case HC_EARNED: currentSync = HC_OK; break;
 		}
 	}
 	
 	public static bool SyncDone
 	{
-		get { return currentSync == 0; }
+		get { return currentSync == HC_OK; }
 	}
 	
 	public static bool SyncHC(int valueFromServer)
 	{
-		if (current.earnedHC > 0 && currentSync != 2)
+		if (current.earnedHC > 0 && currentSync != HC_EARNED)
 		{			
 			Debug.Log ("Syncing earned: " + current.earnedHC);
 			TapjoyPlugin.AwardTapPoints(current.earnedHC); 
-			currentSync = 2;
+			currentSync = HC_EARNED;
 			current.hardCurrency = valueFromServer + current.earnedHC - current.spentHC;
 		}
-		else if (current.spentHC > 0 && currentSync != 1)
+		else if (current.spentHC > 0 && currentSync != HC_SPENT)
 		{
 			current.earnedHC = 0;
 			SaveLocalHCChanges();
 			Debug.Log ("Syncing spent HC: " + current.spentHC);
 			TapjoyPlugin.SpendTapPoints(current.spentHC);
-			currentSync = 1;
+			currentSync = HC_SPENT;
 			current.hardCurrency = valueFromServer + current.earnedHC - current.spentHC;
 		}
-		else if (currentSync != 0) 
+		else if (currentSync != HC_OK) 
 		{
 			current.earnedHC = 0;
 			current.spentHC = 0;
 			SaveLocalHCChanges();
-			currentSync = 0;
+			currentSync = HC_OK;
 			current.hardCurrency = valueFromServer + current.earnedHC - current.spentHC;
 		}
 		return true;

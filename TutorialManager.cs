@@ -58,8 +58,7 @@ public class TutorialManager : MonoBehaviour
 	
 	public void ShowTutorial (object phase)
 	{
-		TutorialPhase tutorialPhase = (TutorialPhase)System.Convert.ToInt32(phase);
-		int phaseInt = (int)tutorialPhase;
+		int phaseInt = System.Convert.ToInt32(phase);
 
 		if (null != currentPopup && currentPopup)
 		{
@@ -101,7 +100,7 @@ public class TutorialManager : MonoBehaviour
 			button.Command = "HidePowerupTutorial";
 			PowerupPopup powerupPopup = newPopup.GetComponent<PowerupPopup>();
 			powerupPopup.SetPhase(powerupTutorialPhase);
-			powerupTutorialPhase = powerupTutorialPhase == PowerupPopup.PowerupPopupPhase.ExtraOil ? PowerupPopup.PowerupPopupPhase.Insurance : (PowerupPopup.PowerupPopupPhase)((int)powerupTutorialPhase == 0 ? 1 : 2);
+			powerupTutorialPhase = powerupTutorialPhase == PowerupPopup.PowerupPopupPhase.ExtraOil ? PowerupPopup.PowerupPopupPhase.Insurance : (powerupTutorialPhase == PowerupPopup.PowerupPopupPhase.SpeedBoost ? PowerupPopup.PowerupPopupPhase.ExtraOil : PowerupPopup.PowerupPopupPhase.Insurance);
 			break;
 		case (int)TutorialPhase.Challenge:
 			newPopup = (Transform)Instantiate(popupPrefabs[phaseInt]);
