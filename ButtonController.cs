@@ -179,8 +179,7 @@ public class ButtonController : UIComponent {
             State = thisState;
         }
         
-        tk2dSprite[] tmp = GetComponentsInChildren<tk2dSprite>();
-        foreach (tk2dSprite sprite in tmp)
+        foreach (tk2dSprite sprite in GetComponentsInChildren<tk2dSprite>())
         {
             if (null == this.sprite && sprite.gameObject.name.ToLower() == "sprite")
                 this.sprite = sprite;
@@ -249,7 +248,7 @@ public class ButtonController : UIComponent {
                     OnPressed(this);
 
                 bool touchExists = false;
-                bool testExists = false;
+                bool touchInside = false;
                 foreach (TouchLocation touch in TouchManager.GetState())
                 {
                     if (touch.ID == touchID)
@@ -263,7 +262,7 @@ public class ButtonController : UIComponent {
                             touchID = touch.ID;
                             State = ButtonState.Pressed;
 
-                            testExists = true;
+                            touchInside = true;
                             break;
                         }
 
@@ -283,7 +282,7 @@ public class ButtonController : UIComponent {
 
                     playClickSound();
                 }
-                else if (!testExists)
+                else if (!touchInside)
                 {
                     State = ButtonState.Enabled;
                     touchID = -1;

@@ -124,7 +124,7 @@ public class CrashedPopup : MonoBehaviour {
 
     void UpdateGoalState(Goal[] active, Goal[] completed) {
  
-        bool b = false;
+        bool anyCompleted = false;
 
         for (int i = 0; i < completed.Length; i++)
         {
@@ -132,7 +132,7 @@ public class CrashedPopup : MonoBehaviour {
             {
                 showLevelUpPopup |= PlayerData.AddXP(completed[i].xpValue);
                 
-                b = true;
+                anyCompleted = true;
                 GoalGoldReward instance = ((Transform)Instantiate(goalGoldPrefab)).GetComponent<GoalGoldReward>();
                 instance.transform.position = goalViews[i].transform.position;
                 instance.targetPosition = coinsText.transform;
@@ -144,7 +144,7 @@ public class CrashedPopup : MonoBehaviour {
             }
         }
 
-        if (b)
+        if (anyCompleted)
         {
             GoalManager.SetActiveGoals();
             GoalManager.GetGoalStatus(out active, out completed);
@@ -198,8 +198,7 @@ public class CrashedPopup : MonoBehaviour {
         coinsText.text = currentCoins.ToString();
         coinsText.Commit();
 
-        float ease = Mathf.Ceil(Mathf.MoveTowards(currentScore, targetScore, scoreCounterSpeed));
-        currentScore = Mathf.CeilToInt(ease);
+        currentScore = Mathf.CeilToInt(Mathf.Ceil(Mathf.MoveTowards(currentScore, targetScore, scoreCounterSpeed)));
         scoreText.text = currentScore.ToString();
         scoreText.Commit();
 

@@ -44,18 +44,18 @@ public class CrossPromoButton : MonoBehaviour {
                 isEnabled = true;
                 Debug.Log("Enabling cross promo button..");
 
-                foreach (Renderer g in GetComponentsInChildren<Renderer>())
+                foreach (Renderer childRenderer in GetComponentsInChildren<Renderer>())
                 {
-                    g.enabled = true;
+                    childRenderer.enabled = true;
                 }
             }
             else
             {
                 if (!isEnabled)
                 {
-                    foreach (Renderer g in GetComponentsInChildren<Renderer>())
+                    foreach (Renderer childRenderer in GetComponentsInChildren<Renderer>())
                     {
-                        g.enabled = false;
+                        childRenderer.enabled = false;
                     }
                 }
             }

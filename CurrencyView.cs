@@ -23,8 +23,8 @@ public class CurrencyView : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		ButtonController b = GetComponentInChildren<ButtonController>();
-		b.OnClicked += increaseCurrency;
+		ButtonController button = GetComponentInChildren<ButtonController>();
+		button.OnClicked += increaseCurrency;
 		baseScale = text.scale.x;
 		
 		switch (currencyType)

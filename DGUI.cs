@@ -57,12 +57,12 @@ public class DGUI
         obj.transform.parent = currentView.transform;
         obj.transform.localPosition = new Vector3(0, 0, -1);
 
-        DLabel Label = obj.AddComponent<DLabel>();
-        Label.X = point.x;
-        Label.Y = point.y;
+        DLabel label = obj.AddComponent<DLabel>();
+        label.X = point.x;
+        label.Y = point.y;
         obj.AddComponent<DText>().text = text;
 
-        return Label;
+        return label;
     }
 
     public static DToolbar Toolbar(float y)

@@ -235,9 +235,9 @@ public class DSys : MonoBehaviour {
 		if (mouseDown) {
 			if (input.IsDown) {		
 				if (!unlocking) {
-					Vector2 diff1 = mousePosition - mouseCenter;
-					if (diff1.magnitude > 100) {
-						prevAng = Mathf.Atan2(diff1.y, diff1.x);
+					Vector2 diff = mousePosition - mouseCenter;
+					if (diff.magnitude > 100) {
+						prevAng = Mathf.Atan2(diff.y, diff.x);
 						DLog.Log("Unlocking");
 						unlocking = true;
 					}

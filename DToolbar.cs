@@ -33,7 +33,7 @@ public class DToolbar : DUI
             {
                 back = GetComponent<DSprite>();
                 if (back == null)
-                    back = gameObject.AddComponent<DSprite>() as DSprite;
+                    back = gameObject.AddComponent<DSprite>();
             } 
             
             return back;
@@ -110,7 +110,7 @@ public class DToolbar : DUI
         obj.transform.parent = transform;
         obj.transform.localPosition = new Vector3(0, 0, -1);
 
-        DButton button = obj.AddComponent<DButton>() as DButton;
+        DButton button = obj.AddComponent<DButton>();
 
         if (callback != null)
             button.WasDown += callback;
@@ -123,10 +123,10 @@ public class DToolbar : DUI
         {
             rightItems.Add(button);
 
-            if (!autoLayout || ! leftStarted)
+            if (!autoLayout || ! rightStarted)
             {
                 lastRight = lastRight + spacing;
-                leftStarted = true;
+                rightStarted = true;
             }
             button.X = Width - lastRight - button.Width;
             lastRight = lastRight + button.Width;
@@ -135,10 +135,10 @@ public class DToolbar : DUI
         {
             leftItems.Add(button);
 
-            if (!autoLayout || !rightStarted)
+            if (!autoLayout || !leftStarted)
             {
                 lastLeft = lastLeft + spacing;
-                rightStarted = true;
+                leftStarted = true;
             }
             button.X = lastLeft;
             lastLeft = lastLeft + button.Width;

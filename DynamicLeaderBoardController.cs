@@ -36,7 +36,7 @@ public class DynamicLeaderBoardController : MonoBehaviour
     }
 	
 	// Called before each run.
-    bool LoadLibListItems()
+    bool LoadLBListItems()
     {
 		// Clear out the old passables ...               
         passableItems.Clear();
@@ -71,7 +71,7 @@ public class DynamicLeaderBoardController : MonoBehaviour
 			
 			if(!IsChallenge)
 			{
-				runActive = LoadLibListItems();
+				runActive = LoadLBListItems();
 				
 				// Destroy the old target scores ...
 		        if(currentTargetScore)

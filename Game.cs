@@ -288,8 +288,8 @@ public class Game : MonoBehaviour {
 					
 					if (currentPowerup == null && HasSpeedboost == true)
 					{
-						Transform powration = (Transform)Instantiate(powerupPrefabs[0]);
-						PowerupBase boost = powration.GetComponent<PowerupBase>();
+						Transform powerupTransform = (Transform)Instantiate(powerupPrefabs[0]);
+						PowerupBase boost = powerupTransform.GetComponent<PowerupBase>();
 						boost.kart = CurrentKart;
 						boost.ragDoll = CurrentKart.driver;
 						currentPowerup = boost;
@@ -548,8 +548,7 @@ public class Game : MonoBehaviour {
 		}
 		
 				
-		var orderedPowerups = powerUps.OrderBy(PowerupBase => PowerupBase.activationOrder + (int)PowerupBase.activationType);
-		powerUps = orderedPowerups.ToList();
+		powerUps = powerUps.OrderBy(powerup => powerup.activationOrder + (int)powerup.activationType).ToList();
 
 		isReset = false;
 		

@@ -76,7 +76,7 @@ public class LBImageAtlas : MonoBehaviour
         }
     }
 
-    List<LBImageRequest> images = new List<LBImageRequest>();
+    List<LBImageRequest> requests = new List<LBImageRequest>();
     /// <summary>
     /// Pictures being fetched, polled by Update each frame.
     /// </summary>
@@ -129,28 +129,28 @@ public class LBImageAtlas : MonoBehaviour
     /// </summary>
     public bool GetImage (Id id, Action<int, Id> handler)
     {
-        for (int i = 0; i < images.Count; i++)
+        for (int i = 0; i < requests.Count; i++)
         {
-            if (Id.Equals(images[i].id, id))
+            if (Id.Equals(requests[i].id, id))
             {
-                if (images[i].isLoading)
+                if (requests[i].isLoading)
                 {
-                    images[i].ImageLoaded += handler;
+                    requests[i].ImageLoaded += handler;
                     return true;
                 }
                 else
                 {
                     // A finished request with no image failed or had no picture, so the handler
                     // gets the default cell 0.
-                    if (images[i].image == null)
+                    if (requests[i].image == null)
                     {
                         handler(0, id);
                         return false;
                     }
                     else
                     {
-                        images[i].image.usedBy++;
-                        handler(images[i].image.index, images[i].image.id);
+                        requests[i].image.usedBy++;
+                        handler(requests[i].image.index, requests[i].image.id);
                         return false;
                     }
                 }
@@ -159,7 +159,7 @@ public class LBImageAtlas : MonoBehaviour
         // No request exists yet, so one is created. A picture still in the texture from an earlier
         // request is reused without downloading.
         LBImageRequest request = new LBImageRequest();
-        images.Add(request);
+        requests.Add(request);
         request.id = id;
         for (int i = 0; i < textureImages.Count; i++)
         {
@@ -191,11 +191,11 @@ public class LBImageAtlas : MonoBehaviour
     /// </summary>
     public void RemoveFromRequest (Id id, Action<int, Id> handler)
     {
-        for (int i = 0; i < images.Count; i++)
+        for (int i = 0; i < requests.Count; i++)
         {
-            if (Id.Equals(images[i].id, id))
+            if (Id.Equals(requests[i].id, id))
             {
-                images[i].ImageLoaded -= handler;
+                requests[i].ImageLoaded -= handler;
             }
         }
     }
@@ -251,11 +251,11 @@ public class LBImageAtlas : MonoBehaviour
                     break;
                 }
             }
-            for (int i = 0; i < images.Count; i++)
+            for (int i = 0; i < requests.Count; i++)
             {
-                if (images[i].image != null && images[i].image.isDeleted)
+                if (requests[i].image != null && requests[i].image.isDeleted)
                 {
-                    images.RemoveAt(i);
+                    requests.RemoveAt(i);
                     i--;
                 }
             }
@@ -278,7 +278,7 @@ public class LBImageAtlas : MonoBehaviour
             Texture2D texture = image.www.texture;
             // Cells are exactly 50 by 50 and pixels are copied without scaling, so pictures of any
             // other size are rejected and get the default cell.
-            if (texture.width == 50 && texture.height == 50)
+            if (texture.width == imageWidth && texture.height == imageHeight)
             {
                 image.index = addImage(texture);
             }
@@ -298,39 +298,39 @@ public class LBImageAtlas : MonoBehaviour
         image.www.Dispose();
         image.www = null;
 
-        LBImage master = null;
+        LBImage storedImage = null;
         // Index 0 means failure or a full atlas. Such pictures are not kept, so their request ends
         // with a null image and reports cell 0.
         if (image.index > 0)
         {
             textureImages.Add(image);
-            master = image;
+            storedImage = image;
         }
         
         // Handlers are called once and then cleared. If no request exists for the id, a finished
         // one is recorded so later GetImage calls answer straight away.
-        for (int i = 0; i < images.Count; i++)
+        for (int i = 0; i < requests.Count; i++)
         {
-            if (Id.Equals(images[i].id, image.id))
+            if (Id.Equals(requests[i].id, image.id))
             {
-                images[i].isLoading = false;
-                images[i].image = master;
-                if (images[i].ImageLoaded != null)
+                requests[i].isLoading = false;
+                requests[i].image = storedImage;
+                if (requests[i].ImageLoaded != null)
                 {
-                    if (master != null)
+                    if (storedImage != null)
                     {
-                        master.usedBy += images[i].ImageLoaded.GetInvocationList().Length;
+                        storedImage.usedBy += requests[i].ImageLoaded.GetInvocationList().Length;
                     }
-                    images[i].ImageLoaded(image.index, image.id);
-                    images[i].ImageLoaded = null;
+                    requests[i].ImageLoaded(image.index, image.id);
+                    requests[i].ImageLoaded = null;
                 }
                 return;
             }
         }
         LBImageRequest request = new LBImageRequest();
         request.id = image.id;
-        request.image = master;
-        images.Add(request);
+        request.image = storedImage;
+        requests.Add(request);
     }
 
     void gameCenterProfileImageLoaded (string id, string path)
@@ -339,23 +339,23 @@ public class LBImageAtlas : MonoBehaviour
         // request is closed with no image; if no request existed, a closed one is recorded.
         if (path == null)
         {
-            for (int i = 0; i < images.Count; i++)
+            for (int i = 0; i < requests.Count; i++)
             {
-                if (Id.Equals(images[i].id, new Id(Id.Type.GAMECENTER, id)))
+                if (Id.Equals(requests[i].id, new Id(Id.Type.GAMECENTER, id)))
                 {
-                    images[i].isLoading = false;
-                    if (images[i].ImageLoaded != null)
+                    requests[i].isLoading = false;
+                    if (requests[i].ImageLoaded != null)
                     {
-                        images[i].ImageLoaded(0, images[i].id);
-                        images[i].ImageLoaded = null;
+                        requests[i].ImageLoaded(0, requests[i].id);
+                        requests[i].ImageLoaded = null;
                     }
-                    images[i].image = null;
+                    requests[i].image = null;
                     return;
                 }
             }
             LBImageRequest request = new LBImageRequest();
             request.id = new Id(Id.Type.GAMECENTER, id);
-            images.Add(request);
+            requests.Add(request);
         }
         else
         {
@@ -388,12 +388,12 @@ public class LBImageAtlas : MonoBehaviour
         texture.SetPixels(colors);
         texture.Apply();
         
-        Texture2D loadedTexture = (Texture2D)Resources.Load("Leaderboard/lbdefault", typeof(Texture2D));
+        Texture2D defaultTexture = (Texture2D)Resources.Load("Leaderboard/lbdefault", typeof(Texture2D));
         Texture2D loadingTexture = (Texture2D)Resources.Load("Leaderboard/lbloading", typeof(Texture2D));
-        addImages(new int[] { 0, 1 }, new Texture2D[] { loadedTexture, loadingTexture });
+        addImages(new int[] { 0, 1 }, new Texture2D[] { defaultTexture, loadingTexture });
         // The pixels have already been copied into the atlas, so the source assets can be
         // released.
-        Resources.UnloadAsset(loadedTexture);
+        Resources.UnloadAsset(defaultTexture);
         Resources.UnloadAsset(loadingTexture);
 
         // Cells 2 to 22 start free, while 0 and 1 stay reserved.

@@ -425,11 +425,11 @@ public class Leaderboard : MonoBehaviour
 			
 			uploadScore(score);
 			
-			RankUp rUp = fbScores.UpdateLocalScore(score);
+			RankUp rankUp = fbScores.UpdateLocalScore(score);
 			gcScores.UpdateLocalScore(score);
 			
-			if(rUp != null){
-				RankUpPopup.RankUpData = rUp;
+			if(rankUp != null){
+				RankUpPopup.RankUpData = rankUp;
 				ShowRankUpPopup();
 			}
 			else if(RankUpPopupClosed != null)
@@ -475,8 +475,8 @@ public class Leaderboard : MonoBehaviour
 	
 	private void uploadScoreResult(OutputStream r){
 		if(r != null){
-			byte connectionID = r.ReadByte();
-			if(connectionID == 0){
+			byte result = r.ReadByte();
+			if(result == 0){
 				Logger.Log("Score reported");
 			}
 		}else{
@@ -492,9 +492,9 @@ public class Leaderboard : MonoBehaviour
 		}
 		MenuHandler.Current.LockButtons();
 		
-		var temp = (Transform)Instantiate(tournamentEndPopup);
-		temp.parent = GameObject.Find("Menu").transform;
-		temp.localPosition = new Vector3(0,0,-10);
+		var popup = (Transform)Instantiate(tournamentEndPopup);
+		popup.parent = GameObject.Find("Menu").transform;
+		popup.localPosition = new Vector3(0,0,-10);
 	}
 	
 	public void HideTournamentEndPopup(){
@@ -507,9 +507,9 @@ public class Leaderboard : MonoBehaviour
 		Logger.Log("Showing RankUpPopup");
 		MenuHandler.Current.LockButtons();
 		
-		var temp = (Transform)Instantiate(rankUpPopup);
-		temp.parent = GameObject.Find("Menu").transform;
-		temp.localPosition = new Vector3(0,0,-10);
+		var popup = (Transform)Instantiate(rankUpPopup);
+		popup.parent = GameObject.Find("Menu").transform;
+		popup.localPosition = new Vector3(0,0,-10);
 	}
 	
 	public void HideRankUpPopup(){
@@ -564,8 +564,8 @@ public class Leaderboard : MonoBehaviour
 	
 	private void topScoresReceived(OutputStream r){
 		if(r != null){
-			var cid = r.ReadByte();
-			if(cid == 0)
+			var result = r.ReadByte();
+			if(result == 0)
 			{
 				var scores = new List<LBPlayer>();
 				int score = r.ReadInt();
@@ -575,9 +575,9 @@ public class Leaderboard : MonoBehaviour
 				
 				Logger.Log("Score:"+score+", Rank"+rank+":"+totalRank);
 				
-				byte platform = r.ReadByte();
+				byte count = r.ReadByte();
 				
-				for(int i = 0; i < platform; i ++)
+				for(int i = 0; i < count; i ++)
 				{
 					short index = r.ReadShort();
 
@@ -603,8 +603,8 @@ public class Leaderboard : MonoBehaviour
 					scores.Add(pl);
 				}
 				
-				platform = r.ReadByte();
-				for(int i = 0; i < platform; i ++)
+				count = r.ReadByte();
+				for(int i = 0; i < count; i ++)
 				{
 					Id gcId = new Id(r, Id.Type.GAMECENTER);
 					int s = r.ReadInt();

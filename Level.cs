@@ -229,9 +229,9 @@ public class Level : MonoBehaviour
 
   public void Clear()
   {
-    foreach (LevelChunk i in levelChunks)
+    foreach (LevelChunk chunk in levelChunks)
     {
-      Destroy(i.gameObject);
+      Destroy(chunk.gameObject);
       levelChunks = null;
     }
   }

@@ -10,11 +10,11 @@ public class LifeReceivedEntry : MonoBehaviour {
 	public void SetName(string n)
 	{
 		
-		tk2dTextMesh name = this.transform.FindChild("Name").GetComponent<tk2dTextMesh>();
+		tk2dTextMesh nameText = this.transform.FindChild("Name").GetComponent<tk2dTextMesh>();
 		
-		name.text = n;
+		nameText.text = n;
 		
-		name.Commit();
+		nameText.Commit();
 	}
     public void LoadAvatar(string id)
     {

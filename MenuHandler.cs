@@ -257,11 +257,11 @@ public class MenuHandler : MonoBehaviour {
 		ReleaseButtons();	
 		GameObject.Find("TutorialManager").SendMessage("HidePopup");
 	}	
-	private List<ButtonController> buttonsHidden = null;
+	private List<ButtonController> lockedButtons = null;
 	
 	public void LockButtons() {
-		if (buttonsHidden == null) {
-			buttonsHidden = new List<ButtonController>();
+		if (lockedButtons == null) {
+			lockedButtons = new List<ButtonController>();
 		}		 
 		var buttons = FindObjectsOfType(typeof(ButtonController)) as ButtonController[];
 		
@@ -269,7 +269,7 @@ public class MenuHandler : MonoBehaviour {
 			if (btn.State == ButtonController.ButtonState.Enabled ||
 				btn.State == ButtonController.ButtonState.Clicked) {
 				btn.Disable();	
-				buttonsHidden.Add(btn);
+				lockedButtons.Add(btn);
 			}
 		}
 		// Lock all scrollboxes
@@ -280,10 +280,10 @@ public class MenuHandler : MonoBehaviour {
 	}
 	
 	public void ReleaseButtons() {
-		while (buttonsHidden.Count > 0) {			
-			if (buttonsHidden[buttonsHidden.Count-1])
-				buttonsHidden[buttonsHidden.Count-1].Enable();
-			buttonsHidden.RemoveAt(buttonsHidden.Count-1);
+		while (lockedButtons.Count > 0) {			
+			if (lockedButtons[lockedButtons.Count-1])
+				lockedButtons[lockedButtons.Count-1].Enable();
+			lockedButtons.RemoveAt(lockedButtons.Count-1);
 		}	
 		var scrollers = FindSceneObjectsOfType(typeof(ScrollBox)) as ScrollBox[];
 		foreach (var scroller in scrollers) {

@@ -63,10 +63,10 @@ public class NineRegionPanel : MonoBehaviour {
 		
 		float cornerTextureX = textureFrame.x / textureWidth;  
 		float cornerTextureY = (textureHeight - ((textureFrame.y + textureFrame.height))) / textureHeight;  
-		float textureWidthToHeight = textureFrame.width / textureWidth;  
-		float textureHeightToHeight = textureFrame.height / textureHeight;  
-		float textureSectionWidth = textureWidthToHeight / 3.0f;  
-		float textureSectionHeight = textureHeightToHeight / 3.0f;  
+		float frameWidthUV = textureFrame.width / textureWidth;  
+		float frameHeightUV = textureFrame.height / textureHeight;  
+		float textureSectionWidth = frameWidthUV / 3.0f;  
+		float textureSectionHeight = frameHeightUV / 3.0f;  
 		
 		marginX = textureFrame.width * 0.33f;
 		marginY = textureFrame.height * 0.33f;
@@ -153,10 +153,10 @@ public class NineRegionPanel : MonoBehaviour {
 		
 		float cornerTextureX = textureFrame.x / textureWidth;  
 		float cornerTextureY = (textureHeight - ((textureFrame.y + textureFrame.height))) / textureHeight;  
-		float textureWidthToHeight = textureFrame.width / textureWidth;  
-		float textureHeightToHeight = textureFrame.height / textureHeight;  
-		float textureSectionWidth = textureWidthToHeight / 3.0f;  
-		float textureSectionHeight = textureHeightToHeight / 3.0f;  
+		float frameWidthUV = textureFrame.width / textureWidth;  
+		float frameHeightUV = textureFrame.height / textureHeight;  
+		float textureSectionWidth = frameWidthUV / 3.0f;  
+		float textureSectionHeight = frameHeightUV / 3.0f;  
 		
 		marginX = textureFrame.width * 0.33f;
 		marginY = textureFrame.height * 0.33f;

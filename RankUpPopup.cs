@@ -16,17 +16,17 @@ public class RankUpPopup : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		if (RankUpData != null) {
-			tk2dTextMesh tg2 = players[0].FindChild("rank").GetComponent<tk2dTextMesh>();
-			tg2.text = "#" + RankUpData.item2.rank;
-			tg2.GetComponent<tk2dTextMesh>().Commit();
+			tk2dTextMesh label = players[0].FindChild("rank").GetComponent<tk2dTextMesh>();
+			label.text = "#" + RankUpData.item2.rank;
+			label.GetComponent<tk2dTextMesh>().Commit();
 
-			tg2 = players[0].FindChild("name").GetComponent<tk2dTextMesh>();
-			tg2.text = RankUpData.item2.name;
-			tg2.GetComponent<tk2dTextMesh>().Commit();
+			label = players[0].FindChild("name").GetComponent<tk2dTextMesh>();
+			label.text = RankUpData.item2.name;
+			label.GetComponent<tk2dTextMesh>().Commit();
 			
-			tg2 = players[0].FindChild("score").GetComponent<tk2dTextMesh>();
-			tg2.text = RankUpData.item2.score.ToString();
-			tg2.GetComponent<tk2dTextMesh>().Commit();
+			label = players[0].FindChild("score").GetComponent<tk2dTextMesh>();
+			label.text = RankUpData.item2.score.ToString();
+			label.GetComponent<tk2dTextMesh>().Commit();
 
 			LBImageFrame img = players[0].FindChild("image").GetComponent<LBImageFrame>();
 			img.renderer.material = Leaderboard.instance.atlas.material;
@@ -36,17 +36,17 @@ public class RankUpPopup : MonoBehaviour {
 
 
 
-			tg2 = players[1].FindChild("rank").GetComponent<tk2dTextMesh>();
-			tg2.text = "#" + RankUpData.item1.rank;
-			tg2.GetComponent<tk2dTextMesh>().Commit();
+			label = players[1].FindChild("rank").GetComponent<tk2dTextMesh>();
+			label.text = "#" + RankUpData.item1.rank;
+			label.GetComponent<tk2dTextMesh>().Commit();
 			
-			tg2 = players[1].FindChild("name").GetComponent<tk2dTextMesh>();
-			tg2.text = RankUpData.item1.name;
-			tg2.GetComponent<tk2dTextMesh>().Commit();
+			label = players[1].FindChild("name").GetComponent<tk2dTextMesh>();
+			label.text = RankUpData.item1.name;
+			label.GetComponent<tk2dTextMesh>().Commit();
 			
-			tg2 = players[1].FindChild("score").GetComponent<tk2dTextMesh>();
-			tg2.text = RankUpData.item1.score.ToString();
-			tg2.GetComponent<tk2dTextMesh>().Commit();
+			label = players[1].FindChild("score").GetComponent<tk2dTextMesh>();
+			label.text = RankUpData.item1.score.ToString();
+			label.GetComponent<tk2dTextMesh>().Commit();
 
 			img = players[1].FindChild("image").GetComponent<LBImageFrame>();
 			img.renderer.material = Leaderboard.instance.atlas.material;

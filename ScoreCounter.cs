@@ -83,9 +83,9 @@ public class ScoreCounter : MonoBehaviour {
 		coins++;
 	}
 	
-	public void AddStuntBonus(float score) {
+	public void AddStuntBonus(float bonus) {
 		if(gameController.gameState == GameState.Playing) {
-			stuntBonus += score;
+			stuntBonus += bonus;
 		}
 	}
 }

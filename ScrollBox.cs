@@ -134,7 +134,7 @@ public class ScrollBox : MonoBehaviour {
 
 	public void GetItems() {
 		items = GetComponentsInChildren<ScrollableListItem>();
-		items = items.OrderBy(ScrollableListItem => ScrollableListItem.forcedIndex).ToArray();
+		items = items.OrderBy(item => item.forcedIndex).ToArray();
 		for (int i=0; i<items.Length; i++) {
 			items[i].listIndex = i;
 		}

@@ -136,9 +136,9 @@ public class Shop : MonoBehaviour {
 					if (products[i].productIdentifier == productList[k]) {
 						currencyButtons[k].caption.text = currencyButtons[k].itemName = products[i].title;
 						currencyButtons[k].caption.Commit();
-						tk2dTextMesh tmsh = currencyButtons[k].transform.FindChild("BioText").GetComponent<tk2dTextMesh>();
-						tmsh.text = products[i].description;
-						tmsh.Commit();
+						tk2dTextMesh bioText = currencyButtons[k].transform.FindChild("BioText").GetComponent<tk2dTextMesh>();
+						bioText.text = products[i].description;
+						bioText.Commit();
 						if (currencyButtons[k].currencyType == CurrencyType.Money) {
 							currencyButtons[k].realMoneyCurrencyCode = products[i].currencyCode;
 							currencyButtons[k].realMoneyPrice = products[i].price;

@@ -86,7 +86,7 @@ public class ShopItemCategory : MonoBehaviour {
             // Sorting by itemID lets the equipped ID serve as an array index. The category is read
             // from the first sorted card, and EquippedItems holds slots 0 to 3 for karts, wheels,
             // hats and accessories.
-            ShopItem[] shopItemsSorted = unsortedItems.OrderBy(ShopItem => ShopItem.itemID).ToArray();
+            ShopItem[] shopItemsSorted = unsortedItems.OrderBy(item => item.itemID).ToArray();
 
 
             int id = -1;

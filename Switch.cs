@@ -15,9 +15,9 @@ public class Switch : UIComponent {
 	public Action<bool> ValueChanged;
 		
 	void Start () {
-		Bounds back = this.back.GetBounds();
-		Bounds bar = this.bar.GetBounds();
-		length = back.size.y - bar.size.y - (back.size.x - bar.size.x) * 0.5f;
+		Bounds backBounds = back.GetBounds();
+		Bounds barBounds = bar.GetBounds();
+		length = backBounds.size.y - barBounds.size.y - (backBounds.size.x - barBounds.size.x) * 0.5f;
 		oldValue = value;
 		position = value ? 1 : 0;
 		oldPosition = position;

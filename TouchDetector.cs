@@ -14,7 +14,7 @@ public class TouchDetector : MonoBehaviour {
         get {
             bool isHovering = false;
             foreach (var touch in TouchManager.GetState()) {
-                Vector3 p = (Vector3)touch.WPosition;                
+                Vector3 p = touch.WPosition;                
                 // Depth is ignored by moving each touch onto the box's z.
                 p.z = bounds.center.z;
                 if (bounds.Contains(p)) {
@@ -28,11 +28,11 @@ public class TouchDetector : MonoBehaviour {
     }
 
     void createBounds() {
-        BoxCollider collider = GetComponent<BoxCollider>();
-        boundingBoxRelativeCenter = collider.center;
+        BoxCollider boxCollider = GetComponent<BoxCollider>();
+        boundingBoxRelativeCenter = boxCollider.center;
         // The collider's bounds and local center are copied, then the collider is destroyed, so
         // later checks use only these stored values.
-        bounds = collider.bounds;
+        bounds = boxCollider.bounds;
         Destroy(this.collider);
     }
 

@@ -88,29 +88,29 @@ public class TournamentEndPopup : MonoBehaviour {
             // Friends posts are only made for ranks 1 to 3, each with its own medal text and
             // victory image; other ranks post nothing.
             if (playerRank > 0 && playerRank < 4) {
-                string s1 = string.Empty;
-                string s2 = string.Empty;
-                string iP = string.Empty;
+                string headline = string.Empty;
+                string description = string.Empty;
+                string imagePath = string.Empty;
                 switch (playerRank) {
                     case 1:
-                        s1 = "I won Gold in BeaverKarts!";
-                        s2 = "With the score of " + player.score + " won the weekly tournament!";
-                        iP = SocialData.GetVictoryImagePath(1);
+                        headline = "I won Gold in BeaverKarts!";
+                        description = "With the score of " + player.score + " won the weekly tournament!";
+                        imagePath = SocialData.GetVictoryImagePath(1);
                         break;
                     case 2:
-                        s1 = "I won Silver in BeaverKarts!";
-                        s2 = "With the score of " + player.score + " came second in the weekly tournament!";
-                        iP = SocialData.GetVictoryImagePath(2);
+                        headline = "I won Silver in BeaverKarts!";
+                        description = "With the score of " + player.score + " came second in the weekly tournament!";
+                        imagePath = SocialData.GetVictoryImagePath(2);
                         break;
                     case 3:
-                        s1 = "I won Bronze in BeaverKarts!";
-                        s2 = "With the score of " + player.score + " came third in the weekly tournament!";
-                        iP = SocialData.GetVictoryImagePath(3);
+                        headline = "I won Bronze in BeaverKarts!";
+                        description = "With the score of " + player.score + " came third in the weekly tournament!";
+                        imagePath = SocialData.GetVictoryImagePath(3);
                         break;
                 }
                 // The post is a semicolon-separated key;value list: link, name, picture, caption
                 // (a single space) and description.
-                string postText = "link;" + SocialData.FacebookAppPage + ";name;" + s1 + ";picture;" + iP + ";caption; ;description;" + s2;
+                string postText = "link;" + SocialData.FacebookAppPage + ";name;" + headline + ";picture;" + imagePath + ";caption; ;description;" + description;
                 
                 FacebookManager.Post(postText);
             }
@@ -118,10 +118,10 @@ public class TournamentEndPopup : MonoBehaviour {
         else { // Global item
             // Global posts always go out, with SocialData turning the rank into an ordinal and
             // image 0 used.
-            string s1 = "I came " + SocialData.AddOrdinal(playerRank) + " in BeaverKarts global weekly tournament!";
-            string s2 = "With the score of " + player.score + ". Better luck next week!";
-            string iP = SocialData.GetVictoryImagePath(0);
-            string postText = "link;" + SocialData.FacebookAppPage + ";name;" + s1 + ";picture;" + iP + ";caption; ;description;" + s2;
+            string headline = "I came " + SocialData.AddOrdinal(playerRank) + " in BeaverKarts global weekly tournament!";
+            string description = "With the score of " + player.score + ". Better luck next week!";
+            string imagePath = SocialData.GetVictoryImagePath(0);
+            string postText = "link;" + SocialData.FacebookAppPage + ";name;" + headline + ";picture;" + imagePath + ";caption; ;description;" + description;
 
             FacebookManager.Post(postText);
         }

@@ -107,10 +107,10 @@ public class Wheel : MonoBehaviour
       particleSystem.Stop(true);
     }
 
-    bool fT = false;
+    bool touchingGround = false;
     if (Physics.Raycast(wheelCollider.transform.position, -Vector3.up, out hit, wheelCollider.suspensionDistance + wheelCollider.radius * 1.25f, levelLayer))
     {
-        fT = true;
+        touchingGround = true;
         sprite.position = hit.point + (wheelCollider.transform.up * wheelCollider.radius);
 
         if (airTime > 1f)
@@ -126,10 +126,10 @@ public class Wheel : MonoBehaviour
     else if (!isDetached)
       sprite.position = wheelCollider.transform.position - (wheelCollider.transform.up * wheelCollider.radius);
 
-    if (!fT && !isDetached)
+    if (!touchingGround && !isDetached)
       sprite.position = wheelCollider.transform.position - (wheelCollider.transform.up * wheelCollider.suspensionDistance);
     
-    if (fT)
+    if (touchingGround)
     {
       separateTimer = Mathf.Clamp(separateTimer - Time.deltaTime, 0, separateThreshhold);
       
